@@ -1,0 +1,10 @@
+namespace IvmeOlcer.Helpers
+{
+    /// <summary>
+    /// Implemented in platform code.
+    /// </summary>
+    public interface ISmsHelper
+    {
+        void SendSms();
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace IvmeOlcer.Models.LocalModels
+{
+    /// <summary>
+    /// One row per hour of steps. Kalori and Mesafe are derived from ADIMSAYI and may be null.
+    /// </summary>
+    public class AdimBilgi
+    {
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
+        public int ID { get; set; }
+        public DateTime TarihSaat { get; set; }
+        public int ADIMSAYI { get; set; }
+        public double? Kalori { get; set; }
+        public float? Mesafe { get; set; }
+    }
+}

@@ -1,0 +1,396 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Hardware;
+using Android.Runtime;
+using Android.Widget;
+using IvmeOlcer.Droid.AktiviteTanima;
+using IvmeOlcer.Droid.ArkaPlanServisler;
+using IvmeOlcer.Helpers;
+using IvmeOlcer.Models;
+using IvmeOlcer.Models.LocalModels;
+using IvmeOlcer.Resx;
+using IvmeOlcer.Tedarikci;
+using Plugin.LocalNotifications;
+using SQLite;
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace IvmeOlcer.Droid.Helpers
+{
+    /// <summary>
+    /// Runs as an Android service, listens to one motion sensor and every 100 steps writes the
+    /// running total, calories and distance to the newest AdimBilgi row.
+    /// </summary>
+    [Service]
+    public class BootStepCounter : Service, ISensorEventListener, IBootStepCounter
+    {
+        private SensorManager sManager;
+        public int ToplamAdim { get; set; } //toplam adým sayýsý
+        private int Kaynak; //Android'in play Store'da sunduðu seçeneklerden hangisine sahip olduðunu tutar 
+        private float mYOffset; //almaçlarýn deðerlerini biribirinden sapmasýný önlemek için oluþturduðumuz deðer.
+        private Android.OS.PowerManager.WakeLock wakeLock;
+        bool durum = true;//lokalden mi verileri önceden alalým
+        float mLimit = 16;//adýmý sayýp saymayacaðýmýzý kontrol etmek için kullanýyoruz
+        float[] mLastValues = new float[6];
+        float[] mScale = new float[2];
+        float[] mLastDirections = new float[6];
+        float[][] mLastExtremes = { new float[6], new float[6] };
+        float[] mLastDiff = new float[6];
+        int mLastMatch = -1;
+        public BootStepCounter()
+        {
+            // The 480 is a virtual screen height; readings are mapped around its middle (240) so
+            // the peak detector works in that scale.
+            int h = 480;
+
+            mYOffset = h * 0.5f;
+            // Scale for acceleration: 240 / (2 * 9.81) is about 12.2, negated, so one g moves the
+            // value by about 12 units.
+            mScale[0] = -(h * 0.5f * (1.0f / (SensorManager.StandardGravity * 2)));
+            mScale[1] = -(h * 0.5f * (1.0f / 60.0f));
+            // While the latest "aktivite" message says false, the accelerometer path finds steps
+            // but does not count them.
+            MessagingCenter.Subscribe<object, bool>(this, "aktivite", (sender, value) =>
+            {
+                durum = value;
+            }, null);
+        }
+        /// <summary>
+        /// Servisi baþlatýr
+        /// </summary>
+        public void InitSensorService()
+        {
+            // The sensor source is chosen in this order: step detector, then step counter, then
+            // raw accelerometer. Kaynak records the choice so that OnSensorChanged reads events
+            // correctly.
+            sManager = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+            PackageManager pm = Android.App.Application.Context.PackageManager;
+            {
+                RecognitionActivityService aktiviteServis;
+                if (CheckInternetConnection())
+                {
+                    try
+                    {
+                        aktiviteServis = new RecognitionActivityService();
+                        aktiviteServis.StartService();
+                    }
+                    catch (Exception)
+                    {
+                        //API 29 arkaplan timethreadi yoðunluðu sorunu
+                    }
+                }
+                if (pm.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
+                { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
+                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                    Kaynak = 1;
+                }
+                else if (pm.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
+                { //step counter var mý kontrol ediyoruz
+                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                    Kaynak = 2;
+                }
+                else
+                { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
+                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Normal);
+                    Kaynak = 3;
+                }
+            }
+            //burasý eðer ilk yüklendiyse ilk default deðerlerini basmamýz için gerekli
+            var connection = new SQLiteManager<AdimBilgi>();
+            // Seeds a first row with ID 1 only when the table has no row with a nonzero ID. The
+            // save in OnSensorChanged needs at least one row.
+            var adimBilgi = connection.GetAllSart(x => x.ID != 0).LastOrDefault();
+            if (adimBilgi == null)
+            {
+                connection.Insert(new AdimBilgi { ID = 1, ADIMSAYI = 0, TarihSaat = DateTime.Now, Kalori = 0, Mesafe = 0.00f });
+            }
+        }
+        public bool CheckInternetConnection()
+        {
+            string CheckUrl = "http://google.com";
+
+            try
+            {
+                HttpWebRequest iNetRequest = (HttpWebRequest)WebRequest.Create(CheckUrl);
+
+                iNetRequest.Timeout = 5000;
+
+                WebResponse iNetResponse = iNetRequest.GetResponse();
+
+                iNetResponse.Close();
+
+                return true;
+            }
+            catch (WebException)
+            {
+                return false;
+            }
+        }
+        /// <summary>
+        /// Balatarya yükünden tasarruf etmek için y7red sensörü durdurduk. bunu istediðimiz yerden Dependecy Service ile çaðýrabiliyoruz 
+        /// </summary>
+        public void StopSensorService()
+        {
+            SensorManager sManager = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+            sManager.UnregisterListener(this);
+        }
+
+        /// <summary>
+        /// bu kadarý almanýn istemediðini servistir elimizde bu olmadan da süpermiþ
+        /// </summary>
+        /// <param name="sensor">Almaçlar</param>
+        /// <param name="accuracy">Doðruluk polisesi</param>
+        public void OnAccuracyChanged(Sensor sensor, [GeneratedEnum] SensorStatus accuracy)
+        {
+            Console.WriteLine("OnAccuracyChanged");
+        }
+        /// <summary>
+        /// alýcýlar üzerindeki deðieþkenin deðiþtiði ani çalýþýr
+        /// </summary>
+        /// <param name="e">Alýcý ne gibi deðiþiklik gerçekleþtirdiðini belirttiðimiz istisna</param>
+        public async void OnSensorChanged(SensorEvent e)
+        {
+            // The detector fires once per step, so each event adds 1. Each counter event adds 2
+            // instead.
+            if (Kaynak == 1) //step detectör varsa buraya giriyor
+                ToplamAdim = ToplamAdim + 1;
+            else if (Kaynak == 2) // bu sefer step counter için basamak iki basamak atýyor
+                ToplamAdim = ToplamAdim + 2;
+            else if (Kaynak == 3) //counter veya detectör yoksa burasýný çalýþtýrýyoruz
+            {
+                int j = 1;
+                //3 tane alýcýya bakýyoruz. bu sayede 1 - 2 - 3 ün x - y - z ekseninde gerçekleþtirdiði deðiþimleri kaydediyoruz
+                float vSum = 0;
+                // j is fixed at 1, so mScale[1] is used here and not the gravity scale in
+                // mScale[0].
+                for (int i = 0; i < 3; i++)
+                {
+                    float v = mYOffset + e.Values[i] * mScale[j];
+                    vSum += v;
+                }
+                int k = 0;
+                // The mean of the x, y and z readings is fed to a single peak detector, slot k =
+                // 0.
+                float v2 = vSum / 3;
+
+                float direction = (v2 > mLastValues[k] ? 1 : (v2 < mLastValues[k] ? -1 : 0));
+                // A direction change means the previous value was a peak or a trough. diff is the
+                // swing between the last maximum and minimum.
+                if (direction == -mLastDirections[k])
+                {
+                    // Direction changed
+                    int extType = (direction > 0 ? 0 : 1); // minumum or maximum?
+                    mLastExtremes[extType][k] = mLastValues[k];
+                    float diff = Math.Abs(mLastExtremes[extType][k] - mLastExtremes[1 - extType][k]);
+
+                    if (diff > mLimit)
+                    {
+                        //yüksek bir olasýlýkla adým atmýþ kontrolü
+                        bool isAlmostAsLargeAsPrevious = diff > (mLastDiff[k] * 2 / 3);
+                        bool isPreviousLargeEnough = mLastDiff[k] > (diff / 3);
+                        bool isNotContra = (mLastMatch != 1 - extType);
+
+                        // A step counts only when this swing is between 2/3 and 3 times the
+                        // previous one, and the last match was not the opposite extreme.
+                        if (isAlmostAsLargeAsPrevious && isPreviousLargeEnough && isNotContra)
+                        {
+                            // Every 500 steps, losing the connection forces counting back on,
+                            // whatever the "aktivite" message said.
+                            if (ToplamAdim % 500 == 0)
+                            {
+                                if (!(CheckInternetConnection()))
+                                {
+                                    durum = true;
+                                }
+                            }
+                            if (durum)
+                            {
+                                mLastMatch = extType;
+                                ToplamAdim = ToplamAdim + 1;
+                            }
+                        }
+                        else
+                        {
+                            mLastMatch = -1;
+                        }
+                    }
+                    mLastDiff[k] = diff;
+                }
+                mLastDirections[k] = direction;
+                mLastValues[k] = v2;
+            }
+            //sayaç ve kalori deðiþim kodu
+            if (ToplamAdim % 100 == 0)
+            {
+                var dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), App.DbName);
+                SQLiteConnection connection = new SQLiteConnection(dbPath);
+                connection.CreateTable<KullaniciBilgi>();
+                connection.CreateTable<AdimBilgi>();
+                // Works on the row with the highest ID, which is the current day. If the table is
+                // empty, adim is null and the next line throws.
+                var adim = connection.Table<AdimBilgi>().ToList().OrderByDescending(x => x.ID).FirstOrDefault();
+                adim.ADIMSAYI = ToplamAdim;
+                // 0.04 kcal per step and 0.762 m per step. For example, 6000 steps gives 240 kcal
+                // and 4.572 km.
+                adim.Kalori = ToplamAdim * 0.04;
+                adim.Mesafe = (float)ToplamAdim * (0.762f / 1000);
+                connection.Update(adim);
+                // Compares only the hour of day. A new day is assumed when the current hour is at
+                // least two more than the row's hour, so the same hour on a later day does not
+                // trigger it.
+                var saat = DateTime.Now.Hour - adim.TarihSaat.Hour;
+                if (saat > 1) //gün deðiþti
+                {
+                    ServisYoneticisi<Sayac> servisY = new ServisYoneticisi<Sayac>();
+                    Sayac sayac = new Sayac
+                    {
+                        ADIM = adim.ADIMSAYI,
+                        KALORI = Convert.ToInt32(adim.Kalori),
+                        MESAFE = (float)adim.Mesafe,
+                        T_GUN = DateTime.Now, //veritabanýnda tarihTim olarak kaydedebilmesi için eklendi
+                        Kisiler_ID = 1
+                    };
+                    KullaniciBilgi kisi = connection.Table<KullaniciBilgi>().FirstOrDefault();
+                    // The totals are sent before the new row is inserted. If sending throws, the
+                    // async void handler fails and no new day row is opened.
+                    await servisY.Gotur("Sayac/SayacEkle?telNo=" + kisi.TELNO, sayac); //eklenen deðerleri bulutta da kaydedebilmek için sunucuya serileþtirilerek gönderiliyor
+                    connection.Insert(new AdimBilgi { ADIMSAYI = 0, TarihSaat = DateTime.Now, Kalori = 0, Mesafe = 0.00f }); //bugün için yeni bir adým kayýdý açýlýyor
+
+                    // A goal under 1000 is replaced by 6000 for these messages only; the change is
+                    // not saved.
+                    if (kisi.HEDEF < 1000) //veritabaný eski olsada hedef sabit olarak 6000 alýnýyor
+                    {
+                        kisi.HEDEF = 6000;
+                    }
+                    LocalNotificationsImplementation.NotificationIconId = Resource.Drawable.appicon;
+                    if (kisi.HEDEF > ToplamAdim) //hedef daha büyükse
+                    {
+                        if (kisi.HEDEF / 2 > ToplamAdim) //ama hedefin yarýsýnýda geçmediyse
+                        {
+                            // Notification IDs 1071, 1453 and 1512 keep the three messages
+                            // separate. 1453 is also the ID of the foreground notification.
+                            CrossLocalNotifications.Current.Show(AppResources.PushGayretBaslik, AppResources.PushGayretIcerik + " " + (kisi.HEDEF - ToplamAdim), 1071, DateTime.Now.AddSeconds(3));
+                        }
+                        else if (kisi.HEDEF / 2 < ToplamAdim) //hedefin yarýsýný geçtiyse
+                        {
+                            
+                            CrossLocalNotifications.Current.Show(AppResources.PushAzKaldiBaslik, AppResources.PushAzKaldiIcerik + " " + (kisi.HEDEF - ToplamAdim), 1453, DateTime.Now.AddSeconds(3));
+                        }
+                    }
+                    else if (kisi.HEDEF <= ToplamAdim)//hedef ulaþtýysa
+                    {
+                        CrossLocalNotifications.Current.Show(AppResources.HedefTamamBaslik, AppResources.HedefTamamIcerik, 1512, DateTime.Now.AddSeconds(3));
+                    }
+                }
+            }
+        }
+        public override Android.OS.IBinder OnBind(Android.Content.Intent intent)
+        {
+            return null;
+        }
+        /// <summary>
+        /// Suruclu servisi olarak çalýþtýrýldý!
+        /// </summary>
+        public override StartCommandResult OnStartCommand(Android.Content.Intent intent, StartCommandFlags flags, int startId)
+        {
+            registerForService();
+            // The wake lock is taken only when the screen is off. The listener is registered again
+            // here, on top of any registration from InitSensorService.
+            Task.Factory.StartNew(() => //arkaplanda fakat farklý bir thread üzerinde çalýþýyor. bu sayede android süzülürse thread kapanmýyor
+            {
+                try
+                {
+                    Android.OS.PowerManager pm = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService("power");
+                    bool isScreenOn = pm.IsInteractive; // ekran durumu kapalýysa thread'e yeni bir kilit girdi beklemsin diye bunu kullandýk
+                    if (!isScreenOn)
+                    {
+                        wakeLock = pm.NewWakeLock(Android.OS.WakeLockFlags.Partial, "BootStepCounter");
+                        wakeLock.Acquire();
+                    }
+                    SensorManager sManager2 = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+                    PackageManager pm2 = Android.App.Application.Context.PackageManager;
+
+                    if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
+                    { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
+                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                    }
+                    else if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
+                    { //step counter var mý kontrol ediyoruz
+                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                    }
+                    else
+                    { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
+                        // In this path the accelerometer uses SensorDelay.Fastest, while
+                        // InitSensorService uses Normal.
+                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
+                    }
+
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            , TaskCreationOptions.LongRunning);
+
+            // Sticky tells Android to restart the service after killing it, with a null intent.
+            return StartCommandResult.Sticky;
+        }
+        /// <summary>
+        /// Servis sonlandýrýlma kodu
+        /// </summary>
+        public override void OnDestroy()
+        {
+            NotificationManager mNotificationManager = (NotificationManager)GetSystemService("notification");
+            // 1453 is the foreground notification, so it is removed together with the service.
+            mNotificationManager.Cancel(1453);
+            StopSelf();
+            StopForeground(true);
+            wakeLock?.Release();
+            base.OnDestroy();
+        }
+        /// <summary>
+        /// Foregroundda çalýþmasý için notification eklenmeli
+        /// Foreground çalýþtýrmazsak Android arkaplan servislerini öldürüyor!
+        /// </summary>
+        void registerForService()
+        {
+
+            // From API 26 a notification channel must exist before StartForeground can use its ID.
+            if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+            {
+
+                Android.App.NotificationChannel chan = new Android.App.NotificationChannel("1453", "Step Race", Android.App.NotificationImportance.None);
+                chan.Description = AppResources.BildirimAciklama;
+                Android.App.NotificationManager manager = (Android.App.NotificationManager)GetSystemService(Android.Content.Context.NotificationService);
+                manager.CreateNotificationChannel(chan);
+
+
+                Android.App.Notification notification = new Android.App.Notification.Builder(this, "1453")
+                    .SetContentText(AppResources.BildirimAciklama)
+                    .SetSmallIcon(Resource.Drawable.appicon)
+                    .SetColor(808080)
+                    .SetColorized(true)
+                    .SetOngoing(true)
+                    .Build();
+
+                StartForeground(1453, notification);
+            }
+            else
+            {
+                Android.App.Notification notification = new Android.App.Notification.Builder(this)
+                    .SetContentText(AppResources.BildirimAciklama)
+                    .SetOngoing(true)
+                    .SetColor(808080)
+                    .SetColorized(true)
+                    .Build();
+                StartForeground(1453, notification); //Eski cihazlara uyumlu olmasý için notification basýmý
+            }
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using IvmeOlcer.Droid.AktiviteTanima;
+using IvmeOlcer.Droid.ArkaPlanServisler;
+using System;
+using System.Net;
+
+namespace IvmeOlcer.Droid.Helpers
+{
+    //Api 30 foreground servis aktivite bildirimlerine izin vermiyor. arkaplan timerý api 26 dan büyük 29 a kadar verdiðimiz zaman basamak sayma özelliði yoðunluk nedeniyle çalýþmýyor. 
+    //Bu yüzden Report-Action Broadcast reciever ile adým sayma özelliðini timer ýn son 15 dakikasýnda çalýþtýrýyoruz.
+    [BroadcastReceiver(Enabled = true)]
+    public class GorevYenileReceiver : BroadcastReceiver
+    {
+        public override void OnReceive(Context context, Intent intent)
+        {
+            try
+            {
+                // Restarts AdimSayServis only when it is not already running, as checked by its
+                // Java class name.
+                Intent serviceIntent = new Intent(Application.Context, typeof(AdimSayServis));
+                if (!isMyServiceRunning(typeof(AdimSayServis)))
+                {
+                    // Above API 27, StartForegroundService is used. API 26 and 27 start it as a
+                    // plain service; so does any older version.
+                    if ((int)Build.VERSION.SdkInt > 27) //Api 30 Test => foreground servisler arkaplana aktarýldý.
+                    {
+                        Application.Context.StartForegroundService(serviceIntent);
+                    }
+                    else if ((int)Build.VERSION.SdkInt >= 26) //Api 27, 28 ve 29 için "sistem kapalýysa da çalýþýyor sorunu var ancak stop metoduna eriþemiyoruz.
+                    {
+                        Application.Context.StartService(serviceIntent); //Foreground çalýþýrmasý için notification özelliği kaldırıldı!
+                    }
+                    else
+                    {
+                        Application.Context.StartService(serviceIntent); 
+                    }
+                }
+                if (CheckInternetConnection())
+                {
+
+                    RecognitionActivityService aktiviteServis = new RecognitionActivityService();
+                    aktiviteServis.StartService();
+                }
+            }
+            catch (Exception)
+            {
+                // If starting fails and a connection is available, the recognition service is
+                // stopped and started again.
+                if (CheckInternetConnection())
+                {
+                    RecognitionActivityService aktiviteServisi = new RecognitionActivityService();
+                    aktiviteServisi.StopService();
+                    aktiviteServisi.StartService();
+                }
+            }
+        }
+        public bool CheckInternetConnection()
+        {
+            string CheckUrl = "http://google.com";
+
+            try
+            {
+
+                HttpWebRequest iNetRequest = (HttpWebRequest)WebRequest.Create(CheckUrl);
+                iNetRequest.Timeout = 5000;
+                WebResponse iNetResponse = iNetRequest.GetResponse();
+
+                iNetResponse.Close();
+
+                return true;
+            }
+            catch (WebException)
+            {
+
+                return false;
+
+            }
+        }
+        /// <summary>
+        /// Searches every running service for a matching canonical Java class name.
+        /// </summary>
+        private bool isMyServiceRunning(System.Type cls)
+        {
+            ActivityManager manager = (ActivityManager)Application.Context.GetSystemService("activity");
+
+            foreach (ActivityManager.RunningServiceInfo service in manager.GetRunningServices(int.MaxValue))
+            {
+                if (service.Service.ClassName.Equals(Java.Lang.Class.FromType(cls).CanonicalName))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+    }
+}

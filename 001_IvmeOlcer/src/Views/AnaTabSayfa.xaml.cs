@@ -1,4 +1,5 @@
 using IvmeOlcer.Helpers;
+using IvmeOlcer.Models;
 using IvmeOlcer.Models.LocalModels;
 using IvmeOlcer.Tedarikci;
 using Newtonsoft.Json;
@@ -31,15 +32,15 @@ namespace IvmeOlcer.Views
             CurrentPage = Children[1];
         }
 
-        public async System.Threading.Tasks.Task<Kisiler> KisiKontrol()
+        public async System.Threading.Tasks.Task<KisilerSer> KisiKontrol()
         {
-            ServisYoneticisi<Kisiler> servisYoneticisi = new ServisYoneticisi<Kisiler>();
+            ServisYoneticisi<KisilerSer> servisYoneticisi = new ServisYoneticisi<KisilerSer>();
 
             string cihazId = CrossDeviceInfo.Current.Id;
 
             // The record is looked up by this device's id in the query string.
             var kisi = await servisYoneticisi.Getir("Kisiler?cihazId=" + cihazId);
-            Kisiler kisiler = JsonConvert.DeserializeObject<Kisiler>(kisi.Data.ToString());
+            KisilerSer kisiler = JsonConvert.DeserializeObject<KisilerSer>(kisi.Data.ToString());
             return kisiler;
         }
     }

@@ -61,13 +61,13 @@ namespace IvmeOlcer.Views
                     CachingEnabled = false
                 };
                 await System.Threading.Tasks.Task.Factory.StartNew(() => {
-                    var servisYonet = new ServisYoneticisi<Sayac>();
+                    var servisYonet = new ServisYoneticisi<Models.Sayac>();
                     servisYonet.Getir("Sayac/GetirSayac?telNo=" + _kisi.TELEFONNO).ContinueWith(t =>
                     {
                         var result = t.Result.Data;
                         if (result != null)
                         {
-                            var sayacBilgi = JsonConvert.DeserializeObject<Sayac>(result.ToString());
+                            var sayacBilgi = JsonConvert.DeserializeObject<Models.Sayac>(result.ToString());
                             // The continuation runs off the UI thread, so the label is updated on
                             // the main thread.
                             Device.BeginInvokeOnMainThread(async () => {

@@ -1,4 +1,3 @@
-using IvmeOlcer.Models.Database;
 using IvmeOlcer.Models.ViewModels;
 using Syncfusion.SfChart.XForms;
 using System;

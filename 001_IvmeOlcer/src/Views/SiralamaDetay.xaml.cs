@@ -1,7 +1,6 @@
 using ImageCircle.Forms.Plugin.Abstractions;
 using IvmeOlcer.Helpers;
 using IvmeOlcer.Models;
-using IvmeOlcer.Services;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

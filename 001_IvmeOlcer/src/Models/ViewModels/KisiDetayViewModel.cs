@@ -1,4 +1,3 @@
-using IvmeOlcer.Abstract;
 using IvmeOlcer.Helpers;
 using IvmeOlcer.Models.LocalModels;
 using IvmeOlcer.Resx;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static IvmeOlcer.MainPage;
 
 namespace IvmeOlcer.Models.ViewModels
 {

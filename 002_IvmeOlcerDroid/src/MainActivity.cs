@@ -9,7 +9,6 @@ using Android.Gms.Ads;
 using Android.Hardware;
 using Android.OS;
 using Android.Runtime;
-using Android.Widget;
 using IvmeOlcer.Droid.AktiviteTanima;
 using IvmeOlcer.Droid.Gorevler;
 using IvmeOlcer.Droid.Helpers;
@@ -58,7 +57,7 @@ namespace IvmeOlcer.Droid
                 }
             }
 
-            AlarmKur();
+            AlarmKur(this);
 
             Intent receiver2 = new Intent(this, typeof(GorevYenileReceiver));
             receiver2.AddFlags(ActivityFlags.ReceiverForeground);
@@ -153,12 +152,12 @@ namespace IvmeOlcer.Droid
         /// wall-clock time. UpdateCurrent reuses the same pending intent, so each call replaces the
         /// previous alarm.
         /// </summary>
-        private void AlarmKur()
+        internal static void AlarmKur(Context context)
         {
-            Intent receiver2 = new Intent(this, typeof(SunucuyaAktarGorevi));
+            Intent receiver2 = new Intent(context, typeof(SunucuyaAktarGorevi));
             receiver2.AddFlags(ActivityFlags.ReceiverForeground);
-            PendingIntent newIntentAlarm = PendingIntent.GetActivity(this, 0, new Intent(), 0);
-            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(this, 0, receiver2, PendingIntentFlags.UpdateCurrent);
+            PendingIntent newIntentAlarm = PendingIntent.GetActivity(context, 0, new Intent(), 0);
+            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(context, 0, receiver2, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManagerAlarm = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
 
             Java.Util.Calendar calendarAlarm = Java.Util.Calendar.Instance;

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.Hardware;
 using Android.Runtime;
-using Android.Widget;
 using IvmeOlcer.Droid.AktiviteTanima;
 using IvmeOlcer.Droid.ArkaPlanServisler;
 using IvmeOlcer.Helpers;
@@ -24,14 +23,24 @@ namespace IvmeOlcer.Droid.Helpers
 {
     /// <summary>
     /// Runs as an Android service, listens to one motion sensor and every 100 steps writes the
-    /// running total, calories and distance to the newest AdimBilgi row.
+    /// running total, calories and distance to the newest AdimBilgi row. Every instance (the
+    /// service Android starts, the one DependencyService makes) shares one count and one listener.
     /// </summary>
     [Service]
-    public class BootStepCounter : Service, ISensorEventListener, IBootStepCounter
+    public class BootStepCounter : Service, ISensorEventListener, IBootStepCounter, IStepCounter
     {
         private SensorManager sManager;
-        public int ToplamAdim { get; set; } //toplam adým sayýsý
-        private int Kaynak; //Android'in play Store'da sunduðu seçeneklerden hangisine sahip olduðunu tutar 
+        static int toplamAdim, sonAktivite;
+        static BootStepCounter dinleyici;
+        public int ToplamAdim { get => toplamAdim; set => toplamAdim = value; } //toplam adým sayýsý
+        // Steps and Saatlik are the count written into the newest AdimBilgi row; SonAktivite counts
+        // the steps since Sayac's reset set it to 0.
+        public int Steps { get => ToplamAdim; set => ToplamAdim = value; }
+        public int Saatlik { get => ToplamAdim; set => ToplamAdim = value; }
+        public int SonAktivite { get => sonAktivite; set => sonAktivite = value; }
+        // The first instance to register is the one listener that every instance registers.
+        BootStepCounter Dinleyici => dinleyici ?? (dinleyici = this);
+        private static int Kaynak; //Android'in play Store'da sunduðu seçeneklerden hangisine sahip olduðunu tutar 
         private float mYOffset; //almaçlarýn deðerlerini biribirinden sapmasýný önlemek için oluþturduðumuz deðer.
         private Android.OS.PowerManager.WakeLock wakeLock;
         bool durum = true;//lokalden mi verileri önceden alalým
@@ -86,17 +95,17 @@ namespace IvmeOlcer.Droid.Helpers
                 }
                 if (pm.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
                 { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
-                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                    sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
                     Kaynak = 1;
                 }
                 else if (pm.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
                 { //step counter var mý kontrol ediyoruz
-                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                    sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
                     Kaynak = 2;
                 }
                 else
                 { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
-                    sManager.RegisterListener(this, sManager.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Normal);
+                    sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Normal);
                     Kaynak = 3;
                 }
             }
@@ -137,7 +146,7 @@ namespace IvmeOlcer.Droid.Helpers
         public void StopSensorService()
         {
             SensorManager sManager = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
-            sManager.UnregisterListener(this);
+            sManager.UnregisterListener(Dinleyici);
         }
 
         /// <summary>
@@ -155,6 +164,7 @@ namespace IvmeOlcer.Droid.Helpers
         /// <param name="e">Alýcý ne gibi deðiþiklik gerçekleþtirdiðini belirttiðimiz istisna</param>
         public async void OnSensorChanged(SensorEvent e)
         {
+            int onceki = ToplamAdim;
             // The detector fires once per step, so each event adds 1. Each counter event adds 2
             // instead.
             if (Kaynak == 1) //step detectör varsa buraya giriyor
@@ -223,6 +233,11 @@ namespace IvmeOlcer.Droid.Helpers
                 }
                 mLastDirections[k] = direction;
                 mLastValues[k] = v2;
+            }
+            if (ToplamAdim != onceki)
+            {
+                SonAktivite += ToplamAdim - onceki;
+                MessagingCenter.Send<object, string>(this, "adimSayi", ToplamAdim.ToString());
             }
             //sayaç ve kalori deðiþim kodu
             if (ToplamAdim % 100 == 0)
@@ -317,17 +332,20 @@ namespace IvmeOlcer.Droid.Helpers
 
                     if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
                     { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
-                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                        Kaynak = 1;
                     }
                     else if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
                     { //step counter var mý kontrol ediyoruz
-                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                        Kaynak = 2;
                     }
                     else
                     { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
                         // In this path the accelerometer uses SensorDelay.Fastest, while
                         // InitSensorService uses Normal.
-                        sManager2.RegisterListener(this, sManager2.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
+                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
+                        Kaynak = 3;
                     }
 
                 }

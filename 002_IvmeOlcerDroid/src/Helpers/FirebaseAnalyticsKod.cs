@@ -7,6 +7,8 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(IvmeOlcer.Droid.Helpers.FirebaseAnalyticsKod))]
+
 namespace IvmeOlcer.Droid.Helpers
 {
     /// <summary>

@@ -2,6 +2,9 @@ using Android.Graphics;
 using IvmeOlcer.Helpers;
 using System;
 using System.IO;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(IvmeOlcer.Droid.Helpers.MediaService))]
 
 namespace IvmeOlcer.Droid.Helpers
 {

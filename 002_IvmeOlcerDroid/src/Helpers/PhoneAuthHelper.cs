@@ -5,6 +5,8 @@ using Java.Util.Concurrent;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(IvmeOlcer.Droid.Helpers.PhoneAuthHelper))]
+
 namespace IvmeOlcer.Droid.Helpers
 {
     public class PhoneAuthHelper : PhoneAuthProvider.OnVerificationStateChangedCallbacks, IPhoneAutHelper

@@ -2,10 +2,12 @@ using Android;
 using Android.App;
 using Android.Content.PM;
 using Android.Runtime;
-using Android.Widget;
 using IvmeOlcer.Enums;
 using IvmeOlcer.Helpers;
 using Plugin.CurrentActivity;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(IvmeOlcer.Droid.Helpers.RequestHelper))]
 
 namespace IvmeOlcer.Droid.Helpers
 {
@@ -26,28 +28,28 @@ namespace IvmeOlcer.Droid.Helpers
         {
             switch (numara) //sadece derleme zamanýnda çalýþtýgý için IDE kýzýyor ama derme zamanýnda premission requesting inkönemini kaybetmiyor
             {
-                case PermissionsEnum.KonumAg:
+                case PermissionsEnum.AccessCoarseLocation:
                     Permission[0] = Manifest.Permission.AccessCoarseLocation;
                     break;
-                case PermissionsEnum.KonumGps:
+                case PermissionsEnum.AccessFineLocation:
                     Permission[0] = Manifest.Permission.AccessFineLocation;
                     break;
-                case PermissionsEnum.Rehber:
+                case PermissionsEnum.ReadContacts:
                     Permission[0] = Manifest.Permission.ReadContacts;
                     break;
-                case PermissionsEnum.DosyaOku:
+                case PermissionsEnum.ReadExternalStorage:
                     Permission[0] = Manifest.Permission.ReadExternalStorage;
                     break;
-                case PermissionsEnum.TelefonNumaralari:
+                case PermissionsEnum.ReadPhoneNumbers:
                     Permission[0] = Manifest.Permission.ReadPhoneNumbers;
                     break;
-                case PermissionsEnum.TelefonDurumu:
+                case PermissionsEnum.ReadPhoneState:
                     Permission[0] = Manifest.Permission.ReadPhoneState;
                     break;
-                case PermissionsEnum.GonderSMS:
+                case PermissionsEnum.SendSms:
                     Permission[0] = Manifest.Permission.SendSms;
                     break;
-                case PermissionsEnum.DosyaYaz:
+                case PermissionsEnum.WriteExternalStorage:
                     Permission[0] = Manifest.Permission.WriteExternalStorage;
                     break;
             }

@@ -33,7 +33,7 @@ namespace Xamarin.Forms
             MessagingCenter.Unsubscribe<Page, AlertArguments>(alarmAbonesi, Page.AlertSignalName);
             MessagingCenter.Subscribe<Page, AlertArguments>(alarmAbonesi, Page.AlertSignalName, (sayfa, uyari) =>
             {
-                Ortam.Yaz("[uyarı] " + uyari.Title + ": " + uyari.Message + " [" + uyari.Accept + "]");
+                Ortam.Yaz("[uyarı] " + uyari.Title + ": " + uyari.Message + " [" + (uyari.Accept ?? uyari.Cancel) + "]");
                 uyari.SetResult(true);
             });
         }

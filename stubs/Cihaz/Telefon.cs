@@ -135,7 +135,21 @@ namespace Cihaz
         {
             var parca = satir.Trim().Split(' ', 2);
             var arg = parca.Length > 1 ? parca[1].Trim() : "";
-            switch (parca[0])
+            try
+            {
+                Calistir(parca[0], arg);
+            }
+            catch (Exception ex) when (!(ex is TargetInvocationException))
+            {
+                Ortam.Yaz("[telefon] " + ex.Message);
+            }
+            Bekle();
+            return Ekran();
+        }
+
+        void Calistir(string komut, string arg)
+        {
+            switch (komut)
             {
                 case "show": break;
                 case "tap": Dokun(arg); break;
@@ -162,10 +176,8 @@ namespace Cihaz
                 case "photo": Ortam.SiradakiFoto = Path.GetFullPath(arg); break;
                 case "offline": Baglanti(false); break;
                 case "online": Baglanti(true); break;
-                default: Ortam.Yaz("[telefon] bilinmeyen komut: " + parca[0]); break;
+                default: Ortam.Yaz("[telefon] bilinmeyen komut: " + komut); break;
             }
-            Bekle();
-            return Ekran();
         }
 
         static readonly Dictionary<string, int> Aktiviteler = new Dictionary<string, int>
@@ -192,7 +204,7 @@ namespace Cihaz
             }
         }
 
-        /// <summary>The pages on screen, outermost first: menu or detail, then the navigation and tab pages' current pages.</summary>
+        
         public List<Page> Zincir()
         {
             var zincir = new List<Page>();
@@ -200,7 +212,7 @@ namespace Cihaz
             {
                 zincir.Add(sayfa);
                 sayfa = sayfa is MasterDetailPage md ? (md.IsPresented ? md.Master : md.Detail)
-                    : sayfa is NavigationPage np ? np.CurrentPage
+                    : sayfa is NavigationPage np ? np.Navigation.NavigationStack.LastOrDefault()
                     : sayfa is TabbedPage tp ? tp.CurrentPage
                     : null;
             }
@@ -252,6 +264,7 @@ namespace Cihaz
                 if (NameScope.GetNameScope(sayfa) is NameScope kapsam)
                     foreach (var ad in (Dictionary<string, object>)typeof(NameScope).GetField("_names", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kapsam))
                         adlar[ad.Value] = ad.Key;
+            if (Environment.GetEnvironmentVariable("CIHAZ_DEBUG") != null) foreach (var np in zincir.OfType<NavigationPage>()) metin.AppendLine("STACK: " + string.Join(",", np.Navigation.NavigationStack.Select(x => x.GetType().Name)));
             metin.AppendLine("=== " + string.Join(" > ", zincir.Select(x => x.Title).Where(x => !string.IsNullOrEmpty(x))) + " ===");
             foreach (var tab in zincir.OfType<TabbedPage>())
             {

@@ -1,0 +1,103 @@
+using Android;
+using Android.Content;
+using IvmeOlcer.Droid.ArkaPlanServisler;
+
+using IvmeOlcer.Models.LocalModels;
+using IvmeOlcer.Tedarikci;
+using IvmeOlcer.Views;
+using IvmeOlcer.Views.MasterPage;
+using System;
+using System.IO;
+using System.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace IvmeOlcer.Tests
+{
+    public class BaslangicVeArkaPlanTests
+    {
+        [Fact]
+        public void Baslangic_ServisAlarmlarIsVeSayacSekmesi()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                Assert.Contains(Sistem.Calisanlar, x => x is AdimSayServis);
+                Assert.Equal(2, Sistem.Alarmlar.Count);
+                Assert.True(Sistem.Isler.ContainsKey(1071));
+                var ana = Assert.IsType<AnaSayfa>(Application.Current.MainPage);
+                var tab = Assert.IsType<AnaTabSayfa>(((NavigationPage)ana.Detail).CurrentPage);
+                Assert.IsType<Views.Sayac>(tab.CurrentPage);
+                Assert.True(File.Exists(Path.Combine(telefon.VeriKlasoru, App.DbName)));
+            }
+        }
+
+        [Fact]
+        public void GorevYenileAlarmi_DurmusAdimServisiniYenidenBaslatir()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Aktivite.StopService(new Intent(telefon.Aktivite, typeof(AdimSayServis)));
+                Assert.DoesNotContain(Sistem.Calisanlar, x => x is AdimSayServis);
+                telefon.Komut("alarm");
+                Assert.Contains(Sistem.Calisanlar, x => x is AdimSayServis);
+            }
+        }
+
+        static Models.Sayac SunucudakiGun(string numara) => Newtonsoft.Json.JsonConvert.DeserializeObject<Models.Sayac>(
+            Ortak.Sonuc(new ServisYoneticisi<Models.Sayac>().Getir("Sayac/GetirSayac?telNo=" + numara)).Data?.ToString() ?? "null");
+
+        [Fact]
+        public void AlarmVeIs_BugununAdimlariniSunucuyaGonderir()
+        {
+            var numara = Ortak.YeniNumara();
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Dogrula(numara);
+                telefon.Komut("steps 120");
+                telefon.Komut("alarm");
+                Assert.Equal(100, SunucudakiGun(numara).ADIM);
+                Assert.Equal(2, Sistem.Alarmlar.Count);
+
+                telefon.Komut("steps 80");
+                telefon.Komut("job");
+                Assert.Equal(200, SunucudakiGun(numara).ADIM);
+                Assert.Contains("[iş] bitti: 1071", telefon.Olaylar);
+            }
+        }
+
+        [Fact]
+        public void Aktarim_KullaniciYokkenHicbirSeyGondermezAmaAlarmiYenidenKurar()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Komut("steps 100");
+                telefon.Komut("alarm");
+                Assert.Equal(2, Sistem.Alarmlar.Count);
+                Assert.DoesNotContain(telefon.Olaylar, x => x.StartsWith("[hata]"));
+            }
+        }
+
+        [Fact]
+        public void SaatDegisimi_GunuGonderirYeniSatirAcarVeHedefeGoreBildirir()
+        {
+            // The rule compares the hours of one day, so it cannot fire before 02:00.
+            if (DateTime.Now.Hour < 2)
+                return;
+            var numara = Ortak.YeniNumara();
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Dogrula(numara);
+                Ortak.Guncelle<KullaniciBilgi>(x => x.First(), x => x.HEDEF = 1000);
+                Ortak.Guncelle<AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Today.AddHours(DateTime.Now.Hour - 2));
+                var satirlar = Ortak.Satirlar<AdimBilgi>().Count;
+
+                telefon.Komut("steps 100");
+
+                Assert.Equal(100, SunucudakiGun(numara).ADIM);
+                Assert.Equal(satirlar + 1, Ortak.Satirlar<AdimBilgi>().Count);
+                Assert.Equal(0, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
+                Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.PushGayretBaslik));
+            }
+        }
+    }
+}

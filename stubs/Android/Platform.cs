@@ -50,6 +50,18 @@ namespace Xamarin.Forms
             public override double ScalingFactor => 3;
         }
 
+        /// <summary>The app's own storage (Forms keeps its image cache there), in the app's data folder.</summary>
+        class UygulamaDeposu : IIsolatedStorageFile
+        {
+            static string Yol(string yol) => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "depo", yol);
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Yol(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Yol(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Yol(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult<DateTimeOffset>(File.GetLastWriteTime(Yol(path)));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Yol(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Yol(path), mode, access, share));
+        }
+
         class AnaTicker : Ticker
         {
             Timer zamanlayici;
@@ -70,7 +82,7 @@ namespace Xamarin.Forms
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size == NamedSize.Large ? 22 : size == NamedSize.Medium ? 18 : 14;
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new UygulamaDeposu();
             public void OpenUriAction(Uri uri) => Ortam.Yaz("[tarayıcı] " + uri);
             public void QuitApplication() { }
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));

@@ -185,13 +185,6 @@ namespace Cihaz
             ["vehicle"] = 0, ["bicycle"] = 1, ["still"] = 3, ["unknown"] = 4, ["tilting"] = 5, ["walking"] = 7, ["running"] = 8
         };
 
-        /// <summary>A sensor event, as the hardware would send it.</summary>
-        public void Sensor(SensorType tur, params float[] degerler)
-        {
-            Sistem.SensorOlayi(tur, degerler);
-            Bekle();
-        }
-
         /// <summary>Runs the main thread until nothing is waiting on it and no request is under way.</summary>
         public void Bekle()
         {
@@ -343,7 +336,7 @@ namespace Cihaz
                             hucre.BindingContext = oge2;
                             var satir = new StringBuilder();
                             Yaz(hucre.View, satir, new Dictionary<object, string>(), "");
-                            var yazilar = satir.ToString().Split('\n').Select(x => x.Trim()).Where(x => x.Length > 0).ToArray();
+                            var yazilar = satir.ToString().Split('\n').Select(x => x.Trim()).Where(x => x.Length > 0 && !x.StartsWith("[resim")).ToArray();
                             Satir("• " + string.Join(" | ", yazilar));
                             Ekle(() => liste.SelectedItem = oge2, yazilar);
                         }

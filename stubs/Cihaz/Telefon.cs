@@ -185,7 +185,7 @@ namespace Cihaz
             ["vehicle"] = 0, ["bicycle"] = 1, ["still"] = 3, ["unknown"] = 4, ["tilting"] = 5, ["walking"] = 7, ["running"] = 8
         };
 
-        /// <summary>Runs the main thread until nothing is waiting on it and no request is under way.</summary>
+        /// <summary>Runs the main thread until nothing waits on it or on the thread pool and no request is under way.</summary>
         public void Bekle()
         {
             var son = DateTime.Now.AddSeconds(20);
@@ -193,7 +193,7 @@ namespace Cihaz
             {
                 Sistem.AnaIs.Isle();
                 Gorunurluk();
-                sakin = Sistem.AnaIs.Bos && HttpIzleyici.Suren == 0 ? sakin + 1 : 0;
+                sakin = Sistem.AnaIs.Bos && HttpIzleyici.Suren == 0 && ThreadPool.PendingWorkItemCount == 0 ? sakin + 1 : 0;
             }
         }
 
@@ -257,7 +257,6 @@ namespace Cihaz
                 if (NameScope.GetNameScope(sayfa) is NameScope kapsam)
                     foreach (var ad in (Dictionary<string, object>)typeof(NameScope).GetField("_names", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kapsam))
                         adlar[ad.Value] = ad.Key;
-            if (Environment.GetEnvironmentVariable("CIHAZ_DEBUG") != null) foreach (var np in zincir.OfType<NavigationPage>()) metin.AppendLine("STACK: " + string.Join(",", np.Navigation.NavigationStack.Select(x => x.GetType().Name)));
             metin.AppendLine("=== " + string.Join(" > ", zincir.Select(x => x.Title).Where(x => !string.IsNullOrEmpty(x))) + " ===");
             foreach (var tab in zincir.OfType<TabbedPage>())
             {

@@ -1,0 +1,120 @@
+using IvmeOlcer.Enums;
+using IvmeOlcer.Models;
+using IvmeOlcer.Models.LocalModels;
+using IvmeOlcer.Resx;
+using IvmeOlcer.Tedarikci;
+using IvmeOlcer.Views;
+using IvmeOlcer.Views.MasterPage;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace IvmeOlcer.Tests
+{
+    public class AyarTests
+    {
+        [Fact]
+        public void Ayarlar_SecimlerYereldeVeSunucudaSaklanir()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Dogrula(Ortak.YeniNumara());
+                telefon.Komut("menu");
+                telefon.Komut("tap Ayarlar");
+                telefon.Komut("tap rdiKimse");
+                telefon.Komut("tap rdrKimse");
+                telefon.Komut("tap Kaydet");
+                Assert.Contains(telefon.Olaylar, x => x.Contains(AppResources.BasariliMesaji));
+                var kullanici = Ortak.Satirlar<KullaniciBilgi>().Single();
+                Assert.Equal(AyarlarIstatistikEnum.HicKimse, kullanici.IstatistikEnum);
+                Assert.Equal(AyarlarRehberBilgiEnum.HicKimse, kullanici.RehberEnum);
+                var kisi = JsonConvert.DeserializeObject<KisilerSer>(Ortak.Sonuc(new ServisYoneticisi<KisilerSer>().Getir("Kisiler?cihazId=" + YerTutucu.Ortam.CihazId)).Data.ToString());
+                Assert.Equal(3, kisi.AyarIstatistik);
+                Assert.Equal(2, kisi.AyarRehber);
+
+                telefon.Komut("back");
+                telefon.Komut("menu");
+                telefon.Komut("tap Ayarlar");
+                telefon.Komut("tap rdiArkadaslar");
+                telefon.Komut("offline");
+                telefon.Komut("tap Kaydet");
+                Assert.Contains(telefon.Olaylar, x => x.Contains(AppResources.UyariInternet));
+                Assert.Equal(AyarlarIstatistikEnum.HicKimse, Ortak.Satirlar<KullaniciBilgi>().Single().IstatistikEnum);
+            }
+        }
+
+        [Fact]
+        public void Gizlilik_IstatistikYalnizcaIzinVerilenlereGorunur()
+        {
+            var gizli = Ortak.YeniNumara();
+            var arkadas = Ortak.YeniNumara();
+            var bakan = Ortak.YeniNumara();
+            using (var telefon = Ortak.Telefon())
+            {
+                var servis = new ServisYoneticisi<KisilerSer>();
+                Ortak.Sonuc(servis.Gotur("Kisiler/KisiKaydet", new KisilerSer { TELEFONNO = gizli, HEDEF = 5000, DURUM = "D" + gizli, AyarIstatistik = 3 }));
+                Ortak.Sonuc(servis.Gotur("Kisiler/KisiKaydet", new KisilerSer { TELEFONNO = arkadas, HEDEF = 5000, DURUM = "D" + arkadas, AyarIstatistik = 2 }));
+                Ortak.Sonuc(servis.TopluGotur("Kisiler/RehberKaydet?telNo=" + arkadas, new List<KisilerSer> { new KisilerSer { KAYITLINAM = "B", TELEFONNO = "0" + bakan } }));
+                var liste = JsonConvert.DeserializeObject<List<KisilerSer>>(Ortak.Sonuc(servis.TopluGotur("Kisiler/RehberKaydet?telNo=" + bakan, new List<KisilerSer>
+                {
+                    new KisilerSer { KAYITLINAM = "Gizli", TELEFONNO = gizli },
+                    new KisilerSer { KAYITLINAM = "Arkadaş", TELEFONNO = "+90" + arkadas }
+                })).Data.ToString());
+                Assert.True(liste[0].KULLANICIMI);
+                Assert.Null(liste[0].HEDEF);
+                Assert.True(liste[1].ArkadasMi);
+                Assert.Equal(5000, liste[1].HEDEF);
+                var siralama = Ortak.Sonuc(servis.Getir("Kisiler/GetirSiralama")).Data.ToString();
+                Assert.DoesNotContain("D" + gizli, siralama);
+                Assert.DoesNotContain("D" + arkadas, siralama);
+            }
+        }
+
+        [Fact]
+        public void BildirimAyarlari_SecimiKaydederVeOlayGonderir()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Dogrula(Ortak.YeniNumara());
+                telefon.Komut("menu");
+                var ekran = telefon.Komut("tap Bildirim Ayarları");
+                Assert.Contains("(•) ON", ekran);
+                telefon.Komut("tap rdiBildirimKapali");
+                telefon.Komut("tap rdiGorevKapali");
+                telefon.Komut("tap Kaydet");
+                var kullanici = Ortak.Satirlar<KullaniciBilgi>().Single();
+                Assert.False(kullanici.Bildirim);
+                Assert.True(kullanici.GorevBildirim);
+                Assert.True(kullanici.SuBildirim);
+                Assert.Contains("[analitik] BildirimAyarlari", telefon.Olaylar);
+            }
+        }
+
+        [Fact]
+        public void Menu_SayfalariAcarVeSayacaHerUcuncuDonuseReklamGosterir()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                var ana = (AnaSayfa)Application.Current.MainPage;
+                telefon.Komut("menu");
+                telefon.Komut("tap Profilim");
+                Assert.False(ana.IsPresented);
+                Assert.Contains(ana.Detail.Navigation.NavigationStack, x => x is Bilgiler);
+                Assert.IsType<Dogrula>(telefon.Zincir().Last());
+                telefon.Komut("menu");
+                telefon.Komut("tap Bildirim Ayarları");
+                Assert.Contains(ana.Detail.Navigation.NavigationStack, x => x is BildirimAyarlari);
+                for (int i = 0; i < 4; i++)
+                {
+                    telefon.Komut("menu");
+                    telefon.Komut("tap Adımlar");
+                }
+                Assert.IsType<Views.Sayac>(telefon.Zincir().Last());
+                Assert.Single(ana.Detail.Navigation.NavigationStack);
+                Assert.Equal(2, telefon.Olaylar.Count(x => x.StartsWith("[reklam]")));
+            }
+        }
+    }
+}

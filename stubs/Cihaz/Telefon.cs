@@ -197,7 +197,7 @@ namespace Cihaz
             }
         }
 
-        
+        /// <summary>The pages on screen, outermost first: the menu or the detail, then the top of each navigation stack and each tab page's current page.</summary>
         public List<Page> Zincir()
         {
             var zincir = new List<Page>();

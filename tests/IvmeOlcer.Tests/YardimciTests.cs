@@ -84,6 +84,7 @@ namespace IvmeOlcer.Tests
         {
             using (var telefon = Ortak.Telefon())
             {
+                Assert.Equal(401, (int)Ortak.Sonuc(new System.Net.Http.HttpClient().GetAsync(App.ServiceAdress + "api/Kisiler/GetirSiralama")).StatusCode);
                 ServisYoneticisi<KisilerSer>.Token = "gecersiz";
                 var sonuc = Ortak.Sonuc(new ServisYoneticisi<KisilerSer>().Gotur("Kisiler/KisiKaydet", new KisilerSer { TELEFONNO = Ortak.YeniNumara() }));
                 Assert.True(sonuc.Sonuc);

@@ -314,8 +314,8 @@ namespace IvmeOlcer.Droid.Helpers
         public override StartCommandResult OnStartCommand(Android.Content.Intent intent, StartCommandFlags flags, int startId)
         {
             registerForService();
-            // The wake lock is taken only when the screen is off. The listener is registered again
-            // here, on top of any registration from InitSensorService.
+            // The wake lock is taken only when the screen is off. The listener registered here is the
+            // one InitSensorService registers, so a step is counted once.
             Task.Factory.StartNew(() => //arkaplanda fakat farklý bir thread üzerinde çalýþýyor. bu sayede android süzülürse thread kapanmýyor
             {
                 try

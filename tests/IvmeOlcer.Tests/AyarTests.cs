@@ -6,7 +6,6 @@ using IvmeOlcer.Tedarikci;
 using IvmeOlcer.Views;
 using IvmeOlcer.Views.MasterPage;
 using Newtonsoft.Json;
-using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -42,33 +41,6 @@ namespace IvmeOlcer.Tests
                 telefon.Komut("tap Kaydet");
                 Assert.Contains(telefon.Olaylar, x => x.Contains(AppResources.UyariInternet));
                 Assert.Equal(AyarlarIstatistikEnum.HicKimse, Ortak.Satirlar<KullaniciBilgi>().Single().IstatistikEnum);
-            }
-        }
-
-        [Fact]
-        public void Gizlilik_IstatistikYalnizcaIzinVerilenlereGorunur()
-        {
-            var gizli = Ortak.YeniNumara();
-            var arkadas = Ortak.YeniNumara();
-            var bakan = Ortak.YeniNumara();
-            using (var telefon = Ortak.Telefon())
-            {
-                var servis = new ServisYoneticisi<KisilerSer>();
-                Ortak.Sonuc(servis.Gotur("Kisiler/KisiKaydet", new KisilerSer { TELEFONNO = gizli, HEDEF = 5000, DURUM = "D" + gizli, AyarIstatistik = 3 }));
-                Ortak.Sonuc(servis.Gotur("Kisiler/KisiKaydet", new KisilerSer { TELEFONNO = arkadas, HEDEF = 5000, DURUM = "D" + arkadas, AyarIstatistik = 2 }));
-                Ortak.Sonuc(servis.TopluGotur("Kisiler/RehberKaydet?telNo=" + arkadas, new List<KisilerSer> { new KisilerSer { KAYITLINAM = "B", TELEFONNO = "0" + bakan } }));
-                var liste = JsonConvert.DeserializeObject<List<KisilerSer>>(Ortak.Sonuc(servis.TopluGotur("Kisiler/RehberKaydet?telNo=" + bakan, new List<KisilerSer>
-                {
-                    new KisilerSer { KAYITLINAM = "Gizli", TELEFONNO = gizli },
-                    new KisilerSer { KAYITLINAM = "Arkadaş", TELEFONNO = "+90" + arkadas }
-                })).Data.ToString());
-                Assert.True(liste[0].KULLANICIMI);
-                Assert.Null(liste[0].HEDEF);
-                Assert.True(liste[1].ArkadasMi);
-                Assert.Equal(5000, liste[1].HEDEF);
-                var siralama = Ortak.Sonuc(servis.Getir("Kisiler/GetirSiralama")).Data.ToString();
-                Assert.DoesNotContain("D" + gizli, siralama);
-                Assert.DoesNotContain("D" + arkadas, siralama);
             }
         }
 

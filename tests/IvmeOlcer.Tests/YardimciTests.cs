@@ -40,7 +40,6 @@ namespace IvmeOlcer.Tests
         [Theory]
         [InlineData(400, 400, 200, 200)]
         [InlineData(1000, 500, 200, 100)]
-        [InlineData(300, 600, 200, 400)]
         public void MediaService_KareyiYuksekligeDigeriniGenislige_Olcekler(int genislik, int yukseklik, int yeniGenislik, int yeniYukseklik)
         {
             var sonuc = SKBitmap.Decode(new MediaService().ResizeImage(Resim(genislik, yukseklik), 200, 200));

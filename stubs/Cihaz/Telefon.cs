@@ -64,7 +64,6 @@ namespace Cihaz
             HttpIzleyici.Kur();
 
             Ortam.Yaz = satir => { lock (Olaylar) Olaylar.Add(satir); this.yaz?.Invoke(satir); };
-            Ortam.Cevrimici = true;
             Ortam.CihazId = Guid.NewGuid().ToString("N");
             Ortam.Rehber = new List<Contact>();
             Ortam.SiradakiFoto = null;
@@ -139,7 +138,7 @@ namespace Cihaz
             {
                 Calistir(parca[0], arg);
             }
-            catch (Exception ex) when (!(ex is TargetInvocationException))
+            catch (Exception ex)
             {
                 Ortam.Yaz("[telefon] " + ex.Message);
             }

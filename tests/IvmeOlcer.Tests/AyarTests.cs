@@ -55,12 +55,23 @@ namespace IvmeOlcer.Tests
                 Assert.Contains("(•) ON", ekran);
                 telefon.Komut("tap rdiBildirimKapali");
                 telefon.Komut("tap rdiGorevKapali");
+                telefon.Komut("tap rdiSuKapali");
                 telefon.Komut("tap Kaydet");
                 var kullanici = Ortak.Satirlar<KullaniciBilgi>().Single();
                 Assert.False(kullanici.Bildirim);
                 Assert.True(kullanici.GorevBildirim);
-                Assert.True(kullanici.SuBildirim);
+                Assert.False(kullanici.SuBildirim);
                 Assert.Contains("[analitik] BildirimAyarlari", telefon.Olaylar);
+
+                // The step service's hourly row change then shows neither goal nor water messages;
+                // the rule cannot fire before 02:00.
+                if (System.DateTime.Now.Hour < 2)
+                    return;
+                var bildirimler = telefon.Olaylar.Count(x => x.StartsWith("[bildirim]"));
+                Ortak.Guncelle<KullaniciBilgi>(x => x.Single(), x => x.HEDEF = 1000);
+                Ortak.SatiriEskit();
+                telefon.Komut("steps 100");
+                Assert.Equal(bildirimler, telefon.Olaylar.Count(x => x.StartsWith("[bildirim]")));
             }
         }
 

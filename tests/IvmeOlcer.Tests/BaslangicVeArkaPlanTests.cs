@@ -86,9 +86,15 @@ namespace IvmeOlcer.Tests
             var numara = Ortak.YeniNumara();
             using (var telefon = Ortak.Telefon())
             {
+                // With no user yet the new row still opens; nothing is sent or shown.
+                Ortak.SatiriEskit();
+                telefon.Komut("steps 100");
+                Assert.Equal(0, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
+                Assert.DoesNotContain(telefon.Olaylar, x => x.StartsWith("[hata]") || x.Contains(Resx.AppResources.SuHatirlatBildirimBaslikText));
+
                 telefon.Dogrula(numara);
                 Ortak.Guncelle<KullaniciBilgi>(x => x.First(), x => x.HEDEF = 1000);
-                Ortak.Guncelle<AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Today.AddHours(DateTime.Now.Hour - 2));
+                Ortak.SatiriEskit();
                 var satirlar = Ortak.Satirlar<AdimBilgi>().Count;
 
                 telefon.Komut("steps 100");
@@ -97,6 +103,12 @@ namespace IvmeOlcer.Tests
                 Assert.Equal(satirlar + 1, Ortak.Satirlar<AdimBilgi>().Count);
                 Assert.Equal(0, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
                 Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.PushGayretBaslik));
+                Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.SuHatirlatBildirimBaslikText));
+
+                // The new row counts from 0; the day total holds every row.
+                telefon.Komut("steps 200");
+                Assert.Equal(200, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
+                Assert.Equal(400, DependencyService.Get<Helpers.IStepCounter>().Steps);
             }
         }
     }

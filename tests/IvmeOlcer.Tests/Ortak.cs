@@ -22,10 +22,10 @@ namespace IvmeOlcer.Tests
         static readonly WebApplication sunucu = SunucuUygulamasi.Baslat("http://127.0.0.1:0");
         static int sira;
 
-        /// <summary>A phone launched as Android launches the app; hazirlik sets the phone up before that.</summary>
-        public static Telefon Telefon(Action hazirlik = null)
+        /// <summary>A phone launched as Android launches the app; hazirlik sets the phone up before that, klasor keeps an earlier phone's data.</summary>
+        public static Telefon Telefon(Action hazirlik = null, string klasor = null)
         {
-            var telefon = new Telefon(Path.Combine(Path.GetTempPath(), "ivmeolcer-testleri", Guid.NewGuid().ToString("N")), sunucu.Adres());
+            var telefon = new Telefon(klasor ?? Path.Combine(Path.GetTempPath(), "ivmeolcer-testleri", Guid.NewGuid().ToString("N")), sunucu.Adres());
             hazirlik?.Invoke();
             telefon.Baslat();
             return telefon;
@@ -61,6 +61,9 @@ namespace IvmeOlcer.Tests
             using (var manager = new SQLiteManager<T>())
                 return manager.GetAll();
         }
+
+        /// <summary>Makes the newest step row three hours old, so the next hundredth step opens a new one.</summary>
+        public static void SatiriEskit() => Guncelle<Models.LocalModels.AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Today.AddHours(DateTime.Now.Hour - 3));
 
         public static void Guncelle<T>(Func<List<T>, T> secim, Action<T> degisiklik) where T : class, new()
         {

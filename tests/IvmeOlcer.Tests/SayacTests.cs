@@ -18,6 +18,7 @@ namespace IvmeOlcer.Tests
         [Fact]
         public void AdimSensoru_GunToplaminiGonderirVeHerYuzAdimdaSonSatiraYazar()
         {
+            string klasor;
             using (var telefon = Ortak.Telefon())
             {
                 var mesajlar = new List<string>();
@@ -28,6 +29,14 @@ namespace IvmeOlcer.Tests
                 var son = Ortak.Satirlar<AdimBilgi>().OrderBy(x => x.ID).Last();
                 Assert.Equal(100, son.ADIMSAYI);
                 Assert.Equal(4, son.Kalori.Value, 3);
+                klasor = telefon.VeriKlasoru;
+            }
+            // After a restart the day total goes on from today's saved rows.
+            using (var telefon = Ortak.Telefon(klasor: klasor))
+            {
+                Assert.Equal(100, telefon.Bul<SfCircularProgressBar>("prgSayacToplam").Progress);
+                telefon.Komut("steps 100");
+                Assert.Equal(200, telefon.Bul<SfCircularProgressBar>("prgSayacToplam").Progress);
             }
         }
 

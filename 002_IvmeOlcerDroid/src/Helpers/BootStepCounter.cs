@@ -23,8 +23,9 @@ namespace IvmeOlcer.Droid.Helpers
 {
     /// <summary>
     /// Runs as an Android service, listens to one motion sensor and every 100 steps writes the
-    /// running total, calories and distance to the newest AdimBilgi row. Every instance (the
-    /// service Android starts, the one DependencyService makes) shares one count and one listener.
+    /// steps counted since the newest AdimBilgi row opened, calories and distance to it. Every
+    /// instance (the service Android starts, the one DependencyService makes) shares one count and
+    /// one listener.
     /// </summary>
     [Service]
     public class BootStepCounter : Service, ISensorEventListener, IBootStepCounter, IStepCounter
@@ -33,9 +34,18 @@ namespace IvmeOlcer.Droid.Helpers
         static int toplamAdim, sonAktivite;
         static BootStepCounter dinleyici;
         public int ToplamAdim { get => toplamAdim; set => toplamAdim = value; } //toplam adým sayýsý
-        // Steps and Saatlik are the count written into the newest AdimBilgi row; SonAktivite counts
-        // the steps since Sayac's reset set it to 0.
-        public int Steps { get => ToplamAdim; set => ToplamAdim = value; }
+        // Steps is the day total: today's AdimBilgi rows before the newest one, plus ToplamAdim.
+        // Saatlik is the count written into the newest row; SonAktivite counts the steps since
+        // Sayac's reset set it to 0.
+        public int Steps
+        {
+            get
+            {
+                using (var adimlar = new SQLiteManager<AdimBilgi>())
+                    return adimlar.GetAll().OrderByDescending(x => x.ID).Skip(1).Where(x => x.TarihSaat.Date == DateTime.Now.Date).Sum(x => x.ADIMSAYI) + ToplamAdim;
+            }
+            set => ToplamAdim = value;
+        }
         public int Saatlik { get => ToplamAdim; set => ToplamAdim = value; }
         public int SonAktivite { get => sonAktivite; set => sonAktivite = value; }
         // The first instance to register is the one listener that every instance registers.
@@ -237,7 +247,7 @@ namespace IvmeOlcer.Droid.Helpers
             if (ToplamAdim != onceki)
             {
                 SonAktivite += ToplamAdim - onceki;
-                MessagingCenter.Send<object, string>(this, "adimSayi", ToplamAdim.ToString());
+                MessagingCenter.Send<object, string>(this, "adimSayi", Steps.ToString());
             }
             //sayaç ve kalori deðiþim kodu
             if (ToplamAdim % 100 == 0)
@@ -272,18 +282,23 @@ namespace IvmeOlcer.Droid.Helpers
                     };
                     KullaniciBilgi kisi = connection.Table<KullaniciBilgi>().FirstOrDefault();
                     // The totals are sent before the new row is inserted. If sending throws, the
-                    // async void handler fails and no new day row is opened.
-                    await servisY.Gotur("Sayac/SayacEkle?telNo=" + kisi.TELNO, sayac); //eklenen deðerleri bulutta da kaydedebilmek için sunucuya serileþtirilerek gönderiliyor
+                    // async void handler fails and no new day row is opened. With no user record
+                    // nothing is sent and no notification is shown; the new row still opens.
+                    if (kisi != null)
+                        await servisY.Gotur("Sayac/SayacEkle?telNo=" + kisi.TELNO, sayac); //eklenen deðerleri bulutta da kaydedebilmek için sunucuya serileþtirilerek gönderiliyor
                     connection.Insert(new AdimBilgi { ADIMSAYI = 0, TarihSaat = DateTime.Now, Kalori = 0, Mesafe = 0.00f }); //bugün için yeni bir adým kayýdý açýlýyor
+                    // Goal messages need a user record and informative notifications on; a null
+                    // preference counts as on, as BildirimAyarlari reads it.
+                    bool hedefBildir = kisi != null && kisi.Bildirim != false;
 
                     // A goal under 1000 is replaced by 6000 for these messages only; the change is
                     // not saved.
-                    if (kisi.HEDEF < 1000) //veritabaný eski olsada hedef sabit olarak 6000 alýnýyor
+                    if (kisi?.HEDEF < 1000) //veritabaný eski olsada hedef sabit olarak 6000 alýnýyor
                     {
                         kisi.HEDEF = 6000;
                     }
                     LocalNotificationsImplementation.NotificationIconId = Resource.Drawable.appicon;
-                    if (kisi.HEDEF > ToplamAdim) //hedef daha büyükse
+                    if (hedefBildir && kisi.HEDEF > ToplamAdim) //hedef daha büyükse
                     {
                         if (kisi.HEDEF / 2 > ToplamAdim) //ama hedefin yarýsýnýda geçmediyse
                         {
@@ -297,10 +312,16 @@ namespace IvmeOlcer.Droid.Helpers
                             CrossLocalNotifications.Current.Show(AppResources.PushAzKaldiBaslik, AppResources.PushAzKaldiIcerik + " " + (kisi.HEDEF - ToplamAdim), 1453, DateTime.Now.AddSeconds(3));
                         }
                     }
-                    else if (kisi.HEDEF <= ToplamAdim)//hedef ulaþtýysa
+                    else if (hedefBildir && kisi.HEDEF <= ToplamAdim)//hedef ulaþtýysa
                     {
                         CrossLocalNotifications.Current.Show(AppResources.HedefTamamBaslik, AppResources.HedefTamamIcerik, 1512, DateTime.Now.AddSeconds(3));
                     }
+                    // The water reminder follows SuBildirim the same way, under an ID of its own.
+                    if (kisi != null && kisi.SuBildirim != false)
+                        CrossLocalNotifications.Current.Show(AppResources.SuHatirlatBildirimBaslikText, AppResources.SuHatirlatBildirimIcerikText, 1923, DateTime.Now.AddSeconds(3));
+                    // The count written into the old row leaves the running count; the steps since
+                    // then go into the new row.
+                    ToplamAdim -= adim.ADIMSAYI;
                 }
             }
         }

@@ -80,7 +80,15 @@ namespace IvmeOlcer.Tests
             var numara = Ortak.YeniNumara();
             using (var telefon = Ortak.Telefon())
             {
-                telefon.Dogrula(numara);
+                // Verified on the Dogrula the profile opens, which returns to the root; the
+                // profile then opens again with the new record.
+                telefon.Komut("menu");
+                telefon.Komut("tap Profilim");
+                telefon.Komut("type txtTelNo " + numara);
+                telefon.Komut("tap Gönder");
+                telefon.Komut("type txtKod " + Ortak.SonKod(telefon));
+                telefon.Komut("tap Doğrula");
+                Assert.Single(((Views.MasterPage.AnaSayfa)Application.Current.MainPage).Detail.Navigation.NavigationStack);
                 telefon.Komut("menu");
                 telefon.Komut("tap Profilim");
                 telefon.Komut("type txtAdi Ayşe");
@@ -113,6 +121,16 @@ namespace IvmeOlcer.Tests
         {
             using (var telefon = Ortak.Telefon())
             {
+                // Before verification, saving asks for it.
+                telefon.Komut("menu");
+                telefon.Komut("tap Profilim");
+                telefon.Komut("back");
+                telefon.Komut("tap Kaydet");
+                Assert.Contains("[uyarı] " + AppResources.Uyari + ": " + AppResources.UyariNumaraDogrula + " [Tamam]", telefon.Olaylar);
+                Assert.IsType<Dogrula>(telefon.Zincir().Last());
+                telefon.Komut("menu");
+                telefon.Komut("tap Adımlar");
+
                 telefon.Dogrula(Ortak.YeniNumara());
                 telefon.Komut("menu");
                 telefon.Komut("tap Profilim");

@@ -7,6 +7,7 @@ using Plugin.Media;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -40,8 +41,20 @@ namespace IvmeOlcer.Views
                 imgProfil.Source = ImageSource.FromStream(() => new MemoryStream(kisi.RESIMPATH));
         }
 
+        /// <summary>With no user record yet, as Ayarlar's Kaydet does: the warning, then verification.</summary>
+        async Task<bool> Dogrulanmamis()
+        {
+            if (kisi != null)
+                return false;
+            await DisplayAlert(AppResources.Uyari, AppResources.UyariNumaraDogrula, AppResources.Tamam);
+            await Navigation.PushAsync(new Dogrula() { Title = AppResources.KaydolSayfaBaslik });
+            return true;
+        }
+
         private async void ImgProfil_Tapped(object sender, EventArgs e)
         {
+            if (await Dogrulanmamis())
+                return;
             var foto = await CrossMedia.Current.PickPhotoAsync();
             var resim = new MemoryStream();
             try
@@ -63,6 +76,8 @@ namespace IvmeOlcer.Views
 
         private async void BtnKaydet_Clicked(object sender, EventArgs e)
         {
+            if (await Dogrulanmamis())
+                return;
             if (string.IsNullOrEmpty(txtAdi.Text) || string.IsNullOrEmpty(txtHedef.Text))
             {
                 await DisplayAlert(AppResources.Uyari, AppResources.UyariDoldur, AppResources.Tamam);

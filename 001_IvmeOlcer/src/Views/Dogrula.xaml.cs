@@ -82,7 +82,8 @@ namespace IvmeOlcer.Views
             await DisplayAlert(AppResources.TebriklerPopupBaslik, AppResources.DogrulaBasariliText, AppResources.Tamam);
 
             // As the tab page's first tab it gives its place to the contacts; pushed by another
-            // page it goes back there.
+            // page it goes back to the root, so the page built without a user closes and reads
+            // the new record when it is opened again.
             if (Parent is AnaTabSayfa tabSayfa)
             {
                 var kisiler = new Kisiler();
@@ -91,7 +92,7 @@ namespace IvmeOlcer.Views
                 tabSayfa.CurrentPage = kisiler;
             }
             else
-                await Navigation.PopAsync();
+                await Navigation.PopToRootAsync();
         }
     }
 }

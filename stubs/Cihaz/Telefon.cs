@@ -1,5 +1,6 @@
 // The phone stand-in: plays the device the app runs on. It launches MainActivity as Android does,
-// points the app at the server stand-in, keeps the app's data in its own folder, turns commands
+// points the app at the server stand-in, keeps the app's data and its own (Android id, address
+// book, permission answers) in one folder, turns commands
 // into touches, sensor events, alarms and jobs, and renders the current page as text. The tests
 // drive the app through this class too.
 using Android;
@@ -25,6 +26,7 @@ using System.Net.Http;
 using System.Reflection;
 
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -64,10 +66,13 @@ namespace Cihaz
             HttpIzleyici.Kur();
 
             Ortam.Yaz = satir => { lock (Olaylar) Olaylar.Add(satir); this.yaz?.Invoke(satir); };
-            Ortam.CihazId = Guid.NewGuid().ToString("N");
-            Ortam.Rehber = new List<Contact>();
+            kayitDosyasi = Path.Combine(VeriKlasoru, "telefon.json");
+            kayit = File.Exists(kayitDosyasi) ? JsonSerializer.Deserialize<Kayit>(File.ReadAllText(kayitDosyasi)) : new Kayit();
+            Kaydet();
+            Ortam.CihazId = kayit.CihazId;
+            Ortam.Rehber = kayit.Rehber.Select(x => new Contact(x[0], new ContactPhone(x[1]))).ToList();
             Ortam.SiradakiFoto = null;
-            Ortam.IzinVer = true;
+            Ortam.IzinVer = kayit.IzinVer;
             CrossPermissions.Current.Durumlar.Clear();
             Sistem.Sifirla();
             SynchronizationContext.SetSynchronizationContext(Sistem.AnaIs);
@@ -109,6 +114,19 @@ namespace Cihaz
                     kaydet.MakeGenericMethod(arayuz, tur).Invoke(null, null);
             }
         }
+
+        /// <summary>What a phone keeps across starts: its Android id, its address book (name, number) and how it answers permission prompts.</summary>
+        class Kayit
+        {
+            public string CihazId { get; set; } = Guid.NewGuid().ToString("N");
+            public List<string[]> Rehber { get; set; } = new List<string[]>();
+            public bool IzinVer { get; set; } = true;
+        }
+
+        readonly string kayitDosyasi;
+        readonly Kayit kayit;
+
+        void Kaydet() => File.WriteAllText(kayitDosyasi, JsonSerializer.Serialize(kayit));
 
         /// <summary>Launches the app as Android does and returns the first screen.</summary>
         public string Baslat()
@@ -171,6 +189,26 @@ namespace Cihaz
                 case "contact":
                     var bosluk = arg.LastIndexOf(' ');
                     Ortam.Rehber.Add(new Contact(arg.Substring(0, bosluk), new ContactPhone(arg.Substring(bosluk + 1))));
+                    kayit.Rehber.Add(new[] { arg.Substring(0, bosluk), arg.Substring(bosluk + 1) });
+                    Kaydet();
+                    break;
+                case "pull":
+                    var liste = Bul<ListView>(arg);
+                    if (liste.IsPullToRefreshEnabled)
+                        liste.BeginRefresh();
+                    break;
+                case "deny":
+                case "allow":
+                    Ortam.IzinVer = kayit.IzinVer = komut == "allow";
+                    Kaydet();
+                    break;
+                case "kill":
+                    // Android stops the app's background services; the activity stays.
+                    foreach (var servis in Sistem.Calisanlar.ToList())
+                    {
+                        Aktivite.StopService(new Android.Content.Intent(Aktivite, servis.GetType()));
+                        Ortam.Yaz("[telefon] durduruldu: " + servis.GetType().Name);
+                    }
                     break;
                 case "photo": Ortam.SiradakiFoto = Path.GetFullPath(arg); break;
                 case "offline": Baglanti(false); break;

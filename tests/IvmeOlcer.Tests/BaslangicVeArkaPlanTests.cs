@@ -1,7 +1,5 @@
 using Android;
-using Android.Content;
 using IvmeOlcer.Droid.ArkaPlanServisler;
-
 using IvmeOlcer.Models.LocalModels;
 using IvmeOlcer.Tedarikci;
 using IvmeOlcer.Views;
@@ -36,7 +34,7 @@ namespace IvmeOlcer.Tests
         {
             using (var telefon = Ortak.Telefon())
             {
-                telefon.Aktivite.StopService(new Intent(telefon.Aktivite, typeof(AdimSayServis)));
+                telefon.Komut("kill");
                 Assert.DoesNotContain(Sistem.Calisanlar, x => x is AdimSayServis);
                 telefon.Komut("alarm");
                 Assert.Contains(Sistem.Calisanlar, x => x is AdimSayServis);

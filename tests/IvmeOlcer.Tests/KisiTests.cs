@@ -148,6 +148,20 @@ namespace IvmeOlcer.Tests
         }
 
         [Fact]
+        public void Rehber_IzinVerilmezseGonderilmezVerilinceYenileGonderir()
+        {
+            using (var telefon = Ortak.Telefon())
+            {
+                telefon.Komut("contact Veli 05559998877");
+                telefon.Komut("deny");
+                Assert.DoesNotContain("Veli", telefon.Dogrula(Ortak.YeniNumara()));
+                Assert.Contains("[izin] Contacts: reddedildi", telefon.Olaylar);
+                telefon.Komut("allow");
+                Assert.Contains("• Veli", telefon.Komut("tap " + AppResources.YenileButtonText));
+            }
+        }
+
+        [Fact]
         public void Rehber_ArkadaslarGruplanirAranirDavetEdilirVeDetayAcilir()
         {
             var ayse = Ortak.YeniNumara();

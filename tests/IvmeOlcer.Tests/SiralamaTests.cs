@@ -52,11 +52,8 @@ namespace IvmeOlcer.Tests
                 Assert.Equal(2, telefon.Olaylar.Count(x => x.StartsWith("[reklam]")));
 
                 Kullanici(Ortak.YeniNumara(), 9900001);
-                var liste = telefon.Bul<ListView>("lstSiralama");
-                liste.BeginRefresh();
-                telefon.Bekle();
-                Assert.False(liste.IsRefreshing);
-                Assert.Contains("• 1 | 9900001", telefon.Ekran());
+                Assert.Contains("• 1 | 9900001", telefon.Komut("pull lstSiralama"));
+                Assert.False(telefon.Bul<ListView>("lstSiralama").IsRefreshing);
             }
         }
     }

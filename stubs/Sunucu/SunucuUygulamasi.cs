@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -82,6 +83,9 @@ namespace Sunucu
 
             app.Use(async (context, next) =>
             {
+                // Repeated slashes count as one: the app joins its address, which ends in "/", with
+                // "/KullaniciResimler/…".
+                context.Request.Path = new PathString(Regex.Replace(context.Request.Path.Value, "/{2,}", "/"));
                 var host = context.Request.Host.Host;
                 // A request for an outside host arrives here as a proxy request: it is answered, so the
                 // app's connection checks find a connection.
@@ -104,6 +108,8 @@ namespace Sunucu
                 try { await next(context); }
                 finally { kilit.Release(); }
             });
+            // Routing comes after the middleware above, so that it sees the path with single slashes.
+            app.UseRouting();
 
             app.MapPost("/getirToken", async (HttpRequest istek) =>
             {

@@ -107,7 +107,7 @@ namespace IvmeOlcer.Tests
                 Assert.Equal("Ayşe", kisi.KAYITLINAM);
                 Assert.Equal(4000, kisi.HEDEF);
                 Assert.Equal("Yürüyorum", kisi.DURUM);
-                var resim = Ortak.Sonuc(new HttpClient().GetByteArrayAsync(App.ServiceAdress + "KullaniciResimler/" + kisi.FOTOGRAFURL));
+                var resim = Ortak.Sonuc(new HttpClient().GetByteArrayAsync(App.ServiceAdress + "/KullaniciResimler/" + kisi.FOTOGRAFURL));
                 Assert.Equal(kullanici.RESIMPATH, resim);
 
                 telefon.Komut("menu");

@@ -95,7 +95,7 @@ namespace IvmeOlcer.Tests
                 Ortak.SatiriEskit();
                 var satirlar = Ortak.Satirlar<AdimBilgi>().Count;
 
-                telefon.Komut("steps 100");
+                telefon.Komut("steps 150");
 
                 Assert.Equal(100, SunucudakiGun(numara).ADIM);
                 Assert.Equal(satirlar + 1, Ortak.Satirlar<AdimBilgi>().Count);
@@ -103,8 +103,8 @@ namespace IvmeOlcer.Tests
                 Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.PushGayretBaslik));
                 Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.SuHatirlatBildirimBaslikText));
 
-                // The new row counts from 0; the day total holds every row.
-                telefon.Komut("steps 200");
+                // The new row counts from the 50 steps not yet written; the day total holds every row.
+                telefon.Komut("steps 150");
                 Assert.Equal(200, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
                 Assert.Equal(400, DependencyService.Get<Helpers.IStepCounter>().Steps);
             }

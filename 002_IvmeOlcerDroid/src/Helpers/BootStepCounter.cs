@@ -319,9 +319,10 @@ namespace IvmeOlcer.Droid.Helpers
                     // The water reminder follows SuBildirim the same way, under an ID of its own.
                     if (kisi != null && kisi.SuBildirim != false)
                         CrossLocalNotifications.Current.Show(AppResources.SuHatirlatBildirimBaslikText, AppResources.SuHatirlatBildirimIcerikText, 1923, DateTime.Now.AddSeconds(3));
-                    // The count written into the old row leaves the running count; the steps since
-                    // then go into the new row.
-                    ToplamAdim -= adim.ADIMSAYI;
+                    // The running count starts again for the new row. The rows are written at each
+                    // hundredth step, so the remainder (steps taken since the last write, also while
+                    // the totals were being sent) carries over.
+                    ToplamAdim %= 100;
                 }
             }
         }

@@ -70,7 +70,7 @@ namespace Cihaz
             kayit = File.Exists(kayitDosyasi) ? JsonSerializer.Deserialize<Kayit>(File.ReadAllText(kayitDosyasi)) : new Kayit();
             Kaydet();
             Ortam.CihazId = kayit.CihazId;
-            Ortam.Rehber = kayit.Rehber.Select(x => new Contact(x[0], new ContactPhone(x[1]))).ToList();
+            Ortam.Rehber = kayit.Rehber.Select(Kisi).ToList();
             Ortam.SiradakiFoto = null;
             Ortam.IzinVer = kayit.IzinVer;
             CrossPermissions.Current.Durumlar.Clear();
@@ -127,6 +127,8 @@ namespace Cihaz
         readonly Kayit kayit;
 
         void Kaydet() => File.WriteAllText(kayitDosyasi, JsonSerializer.Serialize(kayit));
+
+        static Contact Kisi(string[] adVeNumara) => new Contact(adVeNumara[0], new ContactPhone(adVeNumara[1]));
 
         /// <summary>Launches the app as Android does and returns the first screen.</summary>
         public string Baslat()
@@ -188,8 +190,9 @@ namespace Cihaz
                 case "job": Sistem.IsleriCalistir(); break;
                 case "contact":
                     var bosluk = arg.LastIndexOf(' ');
-                    Ortam.Rehber.Add(new Contact(arg.Substring(0, bosluk), new ContactPhone(arg.Substring(bosluk + 1))));
-                    kayit.Rehber.Add(new[] { arg.Substring(0, bosluk), arg.Substring(bosluk + 1) });
+                    var adVeNumara = new[] { arg.Substring(0, bosluk), arg.Substring(bosluk + 1) };
+                    Ortam.Rehber.Add(Kisi(adVeNumara));
+                    kayit.Rehber.Add(adVeNumara);
                     Kaydet();
                     break;
                 case "pull":

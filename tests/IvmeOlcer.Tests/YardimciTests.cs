@@ -4,7 +4,13 @@ using IvmeOlcer.Localization;
 using IvmeOlcer.Models;
 using IvmeOlcer.Tedarikci;
 using SkiaSharp;
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace IvmeOlcer.Tests
@@ -91,6 +97,68 @@ namespace IvmeOlcer.Tests
 
                 ServisYoneticisi<SiralamaTasiyiciDTO>.Token = "gecersiz";
                 Assert.True(Ortak.Sonuc(new ServisYoneticisi<SiralamaTasiyiciDTO>().Getir("Kisiler/GetirSiralama")).Sonuc);
+            }
+        }
+
+        [Fact]
+        public void ServisYoneticisi_KaliciHatadaBirKezDenerVeResmiBastanGonderir()
+        {
+            // A server whose token works and whose api calls fail: bad JSON with a 500, and the reply
+            // to the first photo upload cut off once the photo has arrived.
+            var bos = new TcpListener(IPAddress.Loopback, 0);
+            bos.Start();
+            var adres = "http://127.0.0.1:" + ((IPEndPoint)bos.LocalEndpoint).Port + "/";
+            bos.Stop();
+            var govdeler = new List<long>();
+            var sunucu = new HttpListener();
+            sunucu.Prefixes.Add(adres);
+            sunucu.Start();
+            Task.Run(() =>
+            {
+                while (sunucu.IsListening)
+                {
+                    var istek = sunucu.GetContext();
+                    var govde = new MemoryStream();
+                    istek.Request.InputStream.CopyTo(govde);
+                    if (istek.Request.Url.AbsolutePath != "/getirToken")
+                    {
+                        lock (govdeler) govdeler.Add(govde.Length);
+                        if (istek.Request.Url.AbsolutePath.EndsWith("ResimYukle") && govdeler.Count == 1)
+                        {
+                            istek.Response.ContentLength64 = 100;
+                            istek.Response.OutputStream.Write(new byte[1]);
+                            istek.Response.Abort();
+                            continue;
+                        }
+                        istek.Response.StatusCode = 500;
+                    }
+                    var cevap = Encoding.UTF8.GetBytes(istek.Response.StatusCode == 500 ? "<html>hata</html>" : "{\"access_token\": \"t\"}");
+                    istek.Response.OutputStream.Write(cevap, 0, cevap.Length);
+                    istek.Response.Close();
+                }
+            });
+            App.ServiceAdress = adres;
+            var servis = new ServisYoneticisi<KisilerSer>();
+            try
+            {
+                foreach (var cagri in new Func<Task>[] { () => servis.Getir("Kisiler/GetirSiralama"), () => servis.Gotur("Kisiler/KisiKaydet", new KisilerSer()),
+                    () => servis.TopluGotur("Kisiler/RehberKaydet", new List<KisilerSer>()) })
+                {
+                    govdeler.Clear();
+                    var gorev = Task.Run(cagri);
+                    Assert.Same(gorev, Task.WhenAny(gorev, Task.Delay(10000)).Result);
+                    Assert.True(gorev.IsFaulted);
+                    Assert.Equal(2, govdeler.Count);
+                }
+                govdeler.Clear();
+                Assert.Equal("", Task.Run(() => servis.ResimYukle(new MemoryStream(Resim(40, 40)), "Kisiler/ResimYukle", "resim.png")).Result);
+                Assert.Equal(2, govdeler.Count);
+                Assert.Equal(govdeler[0], govdeler[1]);
+            }
+            finally
+            {
+                sunucu.Close();
+                ServisYoneticisi<KisilerSer>.Token = null;
             }
         }
     }

@@ -59,21 +59,21 @@ namespace IvmeOlcer.Tedarikci
             httpClient.DefaultRequestHeaders.Add("Accept", "application/json");
             return httpClient;
         }
-        public async Task<MobilResult> Getir(string url)
+        public async Task<MobilResult> Getir(string url, bool tekrarDene = true)
         {
             try
             {
                 return JsonConvert.DeserializeObject<MobilResult>(await (await GetirClient()).GetStringAsync(App.ServiceAdress + "api/" + url));
             }
-            catch (Exception)
+            catch (Exception) when (tekrarDene)
             {
                 // Any exception, including a timeout or bad JSON, refreshes the token and retries
-                // with no limit, so a lasting failure keeps recursing.
+                // once; a second failure reaches the caller.
                 Token = await GetToken();
-                return await Getir(url);
+                return await Getir(url, false);
             }
         }
-        public async Task<MobilResult> Gotur(string url, T content)
+        public async Task<MobilResult> Gotur(string url, T content, bool tekrarDene = true)
         {
             try
             {
@@ -89,16 +89,16 @@ namespace IvmeOlcer.Tedarikci
                 // A second 401 is not retried; its body is deserialized as it stands.
                 return JsonConvert.DeserializeObject<MobilResult>(await result.Content.ReadAsStringAsync());
             }
-            catch (Exception)
+            catch (Exception) when (tekrarDene)
             {
                 Token = await GetToken();
-                return await Gotur(url, content);
+                return await Gotur(url, content, false);
             }
         }
         /// <summary>
         /// Same flow as Gotur, but the whole list is serialized as one JSON array.
         /// </summary>
-        public async Task<MobilResult> TopluGotur(string url, List<T> content)
+        public async Task<MobilResult> TopluGotur(string url, List<T> content, bool tekrarDene = true)
         {
             try
             {
@@ -111,14 +111,14 @@ namespace IvmeOlcer.Tedarikci
 
                 return JsonConvert.DeserializeObject<MobilResult>(await result.Content.ReadAsStringAsync());
             }
-            catch (Exception)
+            catch (Exception) when (tekrarDene)
             {
                 Token = await GetToken();
-                return await TopluGotur(url, content);
+                return await TopluGotur(url, content, false);
             }
         }
 
-        public async Task<string> ResimYukle(MemoryStream _mediaFile,string url,string fileName = "deneme")
+        public async Task<string> ResimYukle(MemoryStream _mediaFile,string url,string fileName = "deneme", bool tekrarDene = true)
         {
             try
             {
@@ -130,12 +130,13 @@ namespace IvmeOlcer.Tedarikci
                 // The server response is not read; success always returns an empty string.
                 return "";
             }
-            catch (Exception)
+            catch (Exception) when (tekrarDene)
             {
-                // Retrying reuses the same stream, which has already been read by the failed
-                // attempt.
+                // The failed attempt has read the stream, so the one retry sends it again from
+                // its start.
                 Token = await GetToken();
-                return await ResimYukle(_mediaFile,url, fileName);
+                _mediaFile.Position = 0;
+                return await ResimYukle(_mediaFile,url, fileName, false);
             }
         }
 

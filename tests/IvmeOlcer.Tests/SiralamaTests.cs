@@ -1,7 +1,9 @@
+using Android;
 using IvmeOlcer.Models;
 using IvmeOlcer.Tedarikci;
 using IvmeOlcer.Views;
 using System;
+using System.Collections.Specialized;
 using System.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -51,9 +53,17 @@ namespace IvmeOlcer.Tests
                 }
                 Assert.Equal(2, telefon.Olaylar.Count(x => x.StartsWith("[reklam]")));
 
+                // The spinner stops once the new ranking is in the list, which changes on the main thread only.
+                var liste = telefon.Bul<ListView>("lstSiralama");
+                int? durunca = null;
+                liste.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(ListView.IsRefreshing) && !liste.IsRefreshing) durunca = Siralama.gelenKisiler.First().TOPLAMADIM; };
+                var anaIplikte = true;
+                ((INotifyCollectionChanged)Siralama.gelenKisiler).CollectionChanged += (s, e) => anaIplikte &= Sistem.AnaIs.AnaIpliktemi;
                 Kullanici(Ortak.YeniNumara(), 9900001);
                 Assert.Contains("• 1 | 9900001", telefon.Komut("pull lstSiralama"));
-                Assert.False(telefon.Bul<ListView>("lstSiralama").IsRefreshing);
+                Assert.False(liste.IsRefreshing);
+                Assert.Equal(9900001, durunca);
+                Assert.True(anaIplikte);
             }
         }
     }

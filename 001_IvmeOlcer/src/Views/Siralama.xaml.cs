@@ -40,11 +40,15 @@ namespace IvmeOlcer.Views
         }
         private async Task GetKisiler()
         {
+            // The list is filled on the main thread, where the ListView reads it, and the task ends
+            // once it is filled, so a pull to refresh stops its spinner then.
+            var anaIs = TaskScheduler.FromCurrentSynchronizationContext();
             await Task.Factory.StartNew(() =>
             {
-                servis.Getir("Kisiler/GetirSiralama").ContinueWith(t =>
+                return servis.Getir("Kisiler/GetirSiralama").ContinueWith(t =>
                 {
-                    var icerik = t.Result.Data;
+                    // A failed fetch leaves the ranking as it was.
+                    var icerik = t.Status == TaskStatus.RanToCompletion ? t.Result.Data : null;
                     if (icerik != null)
                     {
                         List<SiralamaTasiyiciDTO> gelenkisiler = JsonConvert.DeserializeObject<List<SiralamaTasiyiciDTO>>(icerik.ToString());
@@ -71,8 +75,8 @@ namespace IvmeOlcer.Views
                             }
                         }
                     }
-                });
-            });
+                }, anaIs);
+            }).Unwrap();
         }
         #endregion
         #region Constructor
@@ -97,9 +101,9 @@ namespace IvmeOlcer.Views
 
         private async void LstSiralama_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            eventTracker.SendEvent("Siralamadaki Kişilere Tıkladı.");
             if (e == null || e.SelectedItem == null)
                 return;
+            eventTracker.SendEvent("Siralamadaki Kişilere Tıkladı.");
             var secilenKisi = ((SiralamaTasiyiciDTO)e.SelectedItem);
             await CrossGeolocator.Current.StopListeningAsync();
             // sayac starts at 1, so the ad shows on the first tap. The count then goes 2, 3, 4,

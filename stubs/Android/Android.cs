@@ -188,11 +188,19 @@ namespace Android.Hardware
 
         public Sensor GetDefaultSensor(SensorType type) => new Sensor(type);
 
-        /// <summary>A listener registered again for the same sensor is not added twice.</summary>
+        /// <summary>
+        /// A listener registered again for the same sensor is not added twice. The step counter
+        /// reports on change, so, as on Android, a new listener gets its current count at once, on
+        /// the main thread.
+        /// </summary>
         public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rateUs)
         {
             if (!Sistem.Dinleyiciler.Any(x => x.Item1 == listener && x.Item2.Type == sensor.Type))
+            {
                 Sistem.Dinleyiciler.Add(Tuple.Create(listener, sensor));
+                if (sensor.Type == SensorType.StepCounter)
+                    Sistem.AnaIs.Ekle(() => listener.OnSensorChanged(new SensorEvent(sensor, new[] { Sistem.AdimSayaci })));
+            }
             return true;
         }
 

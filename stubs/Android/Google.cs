@@ -66,13 +66,21 @@ namespace Android.Gms.Location
 
     public class ActivityRecognitionClient
     {
+        /// <summary>Callers may be on any thread, as with Google Play Services.</summary>
         public void RequestActivityUpdates(long detectionIntervalMillis, PendingIntent callbackIntent)
         {
-            Sistem.AktiviteIstekleri.RemoveAll(x => x.Anahtar == callbackIntent.Anahtar);
-            Sistem.AktiviteIstekleri.Add(callbackIntent);
+            lock (Sistem.AktiviteIstekleri)
+            {
+                RemoveActivityUpdates(callbackIntent);
+                Sistem.AktiviteIstekleri.Add(callbackIntent);
+            }
         }
 
-        public void RemoveActivityUpdates(PendingIntent callbackIntent) => Sistem.AktiviteIstekleri.RemoveAll(x => x.Anahtar == callbackIntent.Anahtar);
+        public void RemoveActivityUpdates(PendingIntent callbackIntent)
+        {
+            lock (Sistem.AktiviteIstekleri)
+                Sistem.AktiviteIstekleri.RemoveAll(x => x.Anahtar == callbackIntent.Anahtar);
+        }
     }
 
     public static class ActivityRecognition

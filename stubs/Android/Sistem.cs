@@ -22,6 +22,8 @@ namespace Android
         public static BuildVersionCodes Surum = BuildVersionCodes.Q;
         /// <summary>The sensor features the phone has.</summary>
         public static HashSet<string> Ozellikler;
+        /// <summary>The steps the step counter has counted since the phone started.</summary>
+        public static float AdimSayaci;
         public static List<Service> Calisanlar;
         public static Dictionary<string, Tuple<PendingIntent, bool>> Alarmlar;
         public static Dictionary<int, JobInfo> Isler;
@@ -34,6 +36,7 @@ namespace Android
         {
             Uygulama = new Application();
             AnaIs = new Looper();
+            AdimSayaci = 0;
             Ozellikler = new HashSet<string> { PackageManager.FeatureSensorStepDetector, PackageManager.FeatureSensorStepCounter };
             Calisanlar = new List<Service>();
             Alarmlar = new Dictionary<string, Tuple<PendingIntent, bool>>();
@@ -107,7 +110,10 @@ namespace Android
         /// <summary>Google Play Services' activity recognition reports an activity to whoever asked for updates.</summary>
         public static void AktiviteBildir(int tur)
         {
-            foreach (var istek in AktiviteIstekleri.ToList())
+            List<PendingIntent> istekler;
+            lock (AktiviteIstekleri)
+                istekler = AktiviteIstekleri.ToList();
+            foreach (var istek in istekler)
                 istek.Gonder(new Android.Gms.Location.ActivityRecognitionResult(new Android.Gms.Location.DetectedActivity(tur)));
         }
     }

@@ -181,8 +181,9 @@ namespace Cihaz
                 case "menu": ((MasterDetailPage)Application.Current.MainPage).IsPresented = true; break;
                 case "steps":
                     var tur = Sistem.Ozellikler.Contains(Android.Content.PM.PackageManager.FeatureSensorStepDetector) ? SensorType.StepDetector : SensorType.StepCounter;
+                    // The detector fires 1 for each step; the counter reports the steps since the phone started.
                     for (int i = 0; i < int.Parse(arg); i++)
-                        Sistem.SensorOlayi(tur, 1);
+                        Sistem.SensorOlayi(tur, tur == SensorType.StepCounter ? ++Sistem.AdimSayaci : 1);
                     break;
                 case "speed": CrossGeolocator.Current.KonumBildir(double.Parse(arg, CultureInfo.InvariantCulture)); break;
                 case "activity": Sistem.AktiviteBildir(Aktiviteler[arg]); break;

@@ -34,10 +34,15 @@ namespace IvmeOlcer.Tests
         {
             using (var telefon = Ortak.Telefon())
             {
+                var sayac = DependencyService.Get<Helpers.IStepCounter>();
                 telefon.Komut("kill");
                 Assert.DoesNotContain(Sistem.Calisanlar, x => x is AdimSayServis);
+                telefon.Komut("steps 10");
+                Assert.Equal(0, sayac.Steps);
                 telefon.Komut("alarm");
                 Assert.Contains(Sistem.Calisanlar, x => x is AdimSayServis);
+                telefon.Komut("steps 10");
+                Assert.Equal(10, sayac.Steps);
             }
         }
 
@@ -76,14 +81,18 @@ namespace IvmeOlcer.Tests
         }
 
         [Fact]
-        public void SaatDegisimi_GunuGonderirYeniSatirAcarVeHedefeGoreBildirir()
+        public void GunDegisimi_GunuGonderirYeniSatirAcarVeHedefeGoreBildirir()
         {
-            // The rule compares the hours of one day, so it cannot fire before 02:00.
-            if (DateTime.Now.Hour < 2)
-                return;
             var numara = Ortak.YeniNumara();
             using (var telefon = Ortak.Telefon())
             {
+                // A row opened earlier today stays the day's row.
+                Ortak.Guncelle<AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Today);
+                var ilkSatirlar = Ortak.Satirlar<AdimBilgi>().Count;
+                telefon.Komut("steps 100");
+                Assert.Equal(ilkSatirlar, Ortak.Satirlar<AdimBilgi>().Count);
+                Assert.Equal(100, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
+
                 // With no user yet the new row still opens; nothing is sent or shown.
                 Ortak.SatiriEskit();
                 telefon.Komut("steps 100");
@@ -103,10 +112,10 @@ namespace IvmeOlcer.Tests
                 Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.PushGayretBaslik));
                 Assert.Contains(telefon.Olaylar, x => x.StartsWith("[bildirim] " + Resx.AppResources.SuHatirlatBildirimBaslikText));
 
-                // The new row counts from the 50 steps not yet written; the day total holds every row.
+                // The new row counts from the 50 steps not yet written; the day total leaves yesterday's rows out.
                 telefon.Komut("steps 150");
                 Assert.Equal(200, Ortak.Satirlar<AdimBilgi>().OrderBy(y => y.ID).Last().ADIMSAYI);
-                Assert.Equal(400, DependencyService.Get<Helpers.IStepCounter>().Steps);
+                Assert.Equal(200, DependencyService.Get<Helpers.IStepCounter>().Steps);
             }
         }
     }

@@ -62,8 +62,8 @@ namespace IvmeOlcer.Tests
                 return manager.GetAll();
         }
 
-        /// <summary>Moves the newest step row two hours before the current hour (still today from 02:00 on), so the next hundredth step opens a new one.</summary>
-        public static void SatiriEskit() => Guncelle<Models.LocalModels.AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Today.AddHours(DateTime.Now.Hour - 2));
+        /// <summary>Moves the newest step row to this hour yesterday, so the next hundredth step opens a new one.</summary>
+        public static void SatiriEskit() => Guncelle<Models.LocalModels.AdimBilgi>(x => x.OrderBy(y => y.ID).Last(), x => x.TarihSaat = DateTime.Now.AddDays(-1));
 
         public static void Guncelle<T>(Func<List<T>, T> secim, Action<T> degisiklik) where T : class, new()
         {

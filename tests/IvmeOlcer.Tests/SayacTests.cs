@@ -38,6 +38,16 @@ namespace IvmeOlcer.Tests
                 telefon.Komut("steps 100");
                 Assert.Equal(200, telefon.Bul<SfCircularProgressBar>("prgSayacToplam").Progress);
             }
+            // Started by the system alone, on a phone with a step counter only, the service goes on
+            // from the newest row and counts each step once.
+            using (var telefon = new Cihaz.Telefon(klasor, App.ServiceAdress))
+            {
+                Sistem.Ozellikler.Remove(PackageManager.FeatureSensorStepDetector);
+                Android.App.Application.Context.StartForegroundService(new Android.Content.Intent(Android.App.Application.Context, typeof(Droid.ArkaPlanServisler.AdimSayServis)));
+                telefon.Bekle();
+                telefon.Komut("steps 100");
+                Assert.Equal(200, Ortak.Satirlar<AdimBilgi>().OrderBy(x => x.ID).Last().ADIMSAYI);
+            }
         }
 
         [Fact]

@@ -33,6 +33,10 @@ namespace IvmeOlcer.Droid.Helpers
         private SensorManager sManager;
         static int toplamAdim, sonAktivite;
         static BootStepCounter dinleyici;
+        // The step counter's previous report, and whether this process has taken up the count
+        // that the newest row holds.
+        static float? sayacDegeri;
+        static bool sayimYuklendi;
         public int ToplamAdim { get => toplamAdim; set => toplamAdim = value; } //toplam adým sayýsý
         // Steps is the day total: today's AdimBilgi rows before the newest one, plus ToplamAdim.
         // Saatlik is the count written into the newest row; SonAktivite counts the steps since
@@ -48,7 +52,8 @@ namespace IvmeOlcer.Droid.Helpers
         }
         public int Saatlik { get => ToplamAdim; set => ToplamAdim = value; }
         public int SonAktivite { get => sonAktivite; set => sonAktivite = value; }
-        // The first instance to register is the one listener that every instance registers.
+        // The first instance to register is the one listener that every instance registers, until
+        // that instance is destroyed.
         BootStepCounter Dinleyici => dinleyici ?? (dinleyici = this);
         private static int Kaynak; //Android'in play Store'da sunduðu seçeneklerden hangisine sahip olduðunu tutar 
         private float mYOffset; //almaçlarýn deðerlerini biribirinden sapmasýný önlemek için oluþturduðumuz deðer.
@@ -91,18 +96,23 @@ namespace IvmeOlcer.Droid.Helpers
             PackageManager pm = Android.App.Application.Context.PackageManager;
             {
                 RecognitionActivityService aktiviteServis;
-                if (CheckInternetConnection())
+                // The connection check runs off the calling (UI) thread, so a slow network does not
+                // hold it up.
+                Task.Run(() =>
                 {
-                    try
+                    if (CheckInternetConnection())
                     {
-                        aktiviteServis = new RecognitionActivityService();
-                        aktiviteServis.StartService();
+                        try
+                        {
+                            aktiviteServis = new RecognitionActivityService();
+                            aktiviteServis.StartService();
+                        }
+                        catch (Exception)
+                        {
+                            //API 29 arkaplan timethreadi yoðunluðu sorunu
+                        }
                     }
-                    catch (Exception)
-                    {
-                        //API 29 arkaplan timethreadi yoðunluðu sorunu
-                    }
-                }
+                });
                 if (pm.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
                 { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
                     sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
@@ -174,13 +184,27 @@ namespace IvmeOlcer.Droid.Helpers
         /// <param name="e">Alýcý ne gibi deðiþiklik gerçekleþtirdiðini belirttiðimiz istisna</param>
         public async void OnSensorChanged(SensorEvent e)
         {
+            // The count is kept in memory, so a new process (a restart by the system) takes it up
+            // from the newest row at its first event, and the next save does not write a smaller
+            // total over that row.
+            if (!sayimYuklendi)
+            {
+                sayimYuklendi = true;
+                using (var adimlar = new SQLiteManager<AdimBilgi>())
+                    ToplamAdim = adimlar.GetAll().OrderByDescending(x => x.ID).FirstOrDefault()?.ADIMSAYI ?? 0;
+            }
             int onceki = ToplamAdim;
-            // The detector fires once per step, so each event adds 1. Each counter event adds 2
-            // instead.
+            // The detector fires once per step, so each event adds 1. The counter reports the steps
+            // since the phone started, so each of its events adds what it gained since the previous
+            // one; the first, which Android sends when the listener registers, only sets the start.
             if (Kaynak == 1) //step detectör varsa buraya giriyor
                 ToplamAdim = ToplamAdim + 1;
-            else if (Kaynak == 2) // bu sefer step counter için basamak iki basamak atýyor
-                ToplamAdim = ToplamAdim + 2;
+            else if (Kaynak == 2)
+            {
+                if (sayacDegeri != null)
+                    ToplamAdim = ToplamAdim + (int)(e.Values[0] - sayacDegeri.Value);
+                sayacDegeri = e.Values[0];
+            }
             else if (Kaynak == 3) //counter veya detectör yoksa burasýný çalýþtýrýyoruz
             {
                 int j = 1;
@@ -220,13 +244,17 @@ namespace IvmeOlcer.Droid.Helpers
                         if (isAlmostAsLargeAsPrevious && isPreviousLargeEnough && isNotContra)
                         {
                             // Every 500 steps, losing the connection forces counting back on,
-                            // whatever the "aktivite" message said.
+                            // whatever the "aktivite" message said. The check runs off the sensor
+                            // thread, so what it finds counts from the next step on.
                             if (ToplamAdim % 500 == 0)
                             {
-                                if (!(CheckInternetConnection()))
+                                Task.Run(() =>
                                 {
-                                    durum = true;
-                                }
+                                    if (!(CheckInternetConnection()))
+                                    {
+                                        durum = true;
+                                    }
+                                });
                             }
                             if (durum)
                             {
@@ -253,7 +281,7 @@ namespace IvmeOlcer.Droid.Helpers
             if (ToplamAdim % 100 == 0)
             {
                 var dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), App.DbName);
-                SQLiteConnection connection = new SQLiteConnection(dbPath);
+                using SQLiteConnection connection = new SQLiteConnection(dbPath);
                 connection.CreateTable<KullaniciBilgi>();
                 connection.CreateTable<AdimBilgi>();
                 // Works on the row with the highest ID, which is the current day. If the table is
@@ -265,11 +293,8 @@ namespace IvmeOlcer.Droid.Helpers
                 adim.Kalori = ToplamAdim * 0.04;
                 adim.Mesafe = (float)ToplamAdim * (0.762f / 1000);
                 connection.Update(adim);
-                // Compares only the hour of day. A new day is assumed when the current hour is at
-                // least two more than the row's hour, so the same hour on a later day does not
-                // trigger it.
-                var saat = DateTime.Now.Hour - adim.TarihSaat.Hour;
-                if (saat > 1) //gün deðiþti
+                // A new day has begun when the row was opened on an earlier date.
+                if (DateTime.Now.Date > adim.TarihSaat.Date) //gün deðiþti
                 {
                     ServisYoneticisi<Sayac> servisY = new ServisYoneticisi<Sayac>();
                     Sayac sayac = new Sayac
@@ -302,14 +327,14 @@ namespace IvmeOlcer.Droid.Helpers
                     {
                         if (kisi.HEDEF / 2 > ToplamAdim) //ama hedefin yarýsýnýda geçmediyse
                         {
-                            // Notification IDs 1071, 1453 and 1512 keep the three messages
-                            // separate. 1453 is also the ID of the foreground notification.
+                            // Notification IDs 1071, 1454 and 1512 keep the three messages
+                            // apart from each other and from the foreground notification, 1453.
                             CrossLocalNotifications.Current.Show(AppResources.PushGayretBaslik, AppResources.PushGayretIcerik + " " + (kisi.HEDEF - ToplamAdim), 1071, DateTime.Now.AddSeconds(3));
                         }
                         else if (kisi.HEDEF / 2 < ToplamAdim) //hedefin yarýsýný geçtiyse
                         {
                             
-                            CrossLocalNotifications.Current.Show(AppResources.PushAzKaldiBaslik, AppResources.PushAzKaldiIcerik + " " + (kisi.HEDEF - ToplamAdim), 1453, DateTime.Now.AddSeconds(3));
+                            CrossLocalNotifications.Current.Show(AppResources.PushAzKaldiBaslik, AppResources.PushAzKaldiIcerik + " " + (kisi.HEDEF - ToplamAdim), 1454, DateTime.Now.AddSeconds(3));
                         }
                     }
                     else if (hedefBildir && kisi.HEDEF <= ToplamAdim)//hedef ulaþtýysa
@@ -336,15 +361,15 @@ namespace IvmeOlcer.Droid.Helpers
         public override StartCommandResult OnStartCommand(Android.Content.Intent intent, StartCommandFlags flags, int startId)
         {
             registerForService();
-            // The wake lock is taken only when the screen is off. The listener registered here is the
-            // one InitSensorService registers, so a step is counted once.
+            // The wake lock is taken once, when the screen is off. The listener registered here is
+            // the one InitSensorService registers, so a step is counted once.
             Task.Factory.StartNew(() => //arkaplanda fakat farklý bir thread üzerinde çalýþýyor. bu sayede android süzülürse thread kapanmýyor
             {
                 try
                 {
                     Android.OS.PowerManager pm = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService("power");
                     bool isScreenOn = pm.IsInteractive; // ekran durumu kapalýysa thread'e yeni bir kilit girdi beklemsin diye bunu kullandýk
-                    if (!isScreenOn)
+                    if (!isScreenOn && wakeLock == null)
                     {
                         wakeLock = pm.NewWakeLock(Android.OS.WakeLockFlags.Partial, "BootStepCounter");
                         wakeLock.Acquire();
@@ -392,6 +417,12 @@ namespace IvmeOlcer.Droid.Helpers
             StopSelf();
             StopForeground(true);
             wakeLock?.Release();
+            // The stopped service hears neither the sensor nor the activity updates; its next start
+            // registers a listener again.
+            StopSensorService();
+            MessagingCenter.Unsubscribe<object, bool>(this, "aktivite");
+            if (dinleyici == this)
+                dinleyici = null;
             base.OnDestroy();
         }
         /// <summary>

@@ -51,7 +51,14 @@ namespace Android.Content
         public Context ApplicationContext => Android.App.Application.Context;
         public PackageManager PackageManager { get; } = new PackageManager();
         public object GetSystemService(string name) => Sistem.Servis(name);
-        public ComponentName StartService(Intent service) => Sistem.ServisBaslat(service);
+        /// <summary>
+        /// From API 26 an app in the background may not start a plain service. The phone has no
+        /// screen state, so a start from outside an activity while none of the app's services runs
+        /// is taken as one.
+        /// </summary>
+        public ComponentName StartService(Intent service) => (int)Build.VERSION.SdkInt >= 26 && !(this is Android.App.Activity) && Sistem.Calisanlar.Count == 0
+            ? throw new InvalidOperationException("Not allowed to start service " + service.Tur?.Name + ": app is in background")
+            : Sistem.ServisBaslat(service);
         public ComponentName StartForegroundService(Intent service) => Sistem.ServisBaslat(service);
         public bool StopService(Intent service) => Sistem.ServisDurdur(service.Tur);
     }

@@ -19,7 +19,7 @@ namespace Android
         public static Application Uygulama { get; private set; }
         public static Looper AnaIs { get; private set; }
         public static string Dil = "tr_TR";
-        public static BuildVersionCodes Surum = BuildVersionCodes.Q;
+        public static BuildVersionCodes Surum;
         /// <summary>The sensor features the phone has.</summary>
         public static HashSet<string> Ozellikler;
         /// <summary>The steps the step counter has counted since the phone started.</summary>
@@ -36,6 +36,7 @@ namespace Android
         {
             Uygulama = new Application();
             AnaIs = new Looper();
+            Surum = BuildVersionCodes.Q;
             AdimSayaci = 0;
             Ozellikler = new HashSet<string> { PackageManager.FeatureSensorStepDetector, PackageManager.FeatureSensorStepCounter };
             Calisanlar = new List<Service>();

@@ -32,7 +32,8 @@ namespace IvmeOlcer.Tests
         [Fact]
         public void GorevYenileAlarmi_DurmusAdimServisiniYenidenBaslatir()
         {
-            using (var telefon = Ortak.Telefon())
+            // API 26 refuses a plain service start from the background.
+            using (var telefon = Ortak.Telefon(() => Sistem.Surum = Android.OS.BuildVersionCodes.O))
             {
                 var sayac = DependencyService.Get<Helpers.IStepCounter>();
                 telefon.Komut("kill");

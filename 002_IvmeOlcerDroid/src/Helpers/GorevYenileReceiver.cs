@@ -22,15 +22,15 @@ namespace IvmeOlcer.Droid.Helpers
                 Intent serviceIntent = new Intent(Application.Context, typeof(AdimSayServis));
                 if (!isMyServiceRunning(typeof(AdimSayServis)))
                 {
-                    // Above API 27, StartForegroundService is used. API 26 and 27 start it as a
-                    // plain service; so does any older version.
+                    // From API 26, where a background app may not start a plain service,
+                    // StartForegroundService is used; older versions start it as a plain service.
                     if ((int)Build.VERSION.SdkInt > 27) //Api 30 Test => foreground servisler arkaplana aktarýldý.
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }
                     else if ((int)Build.VERSION.SdkInt >= 26) //Api 27, 28 ve 29 için "sistem kapalýysa da çalýþýyor sorunu var ancak stop metoduna eriþemiyoruz.
                     {
-                        Application.Context.StartService(serviceIntent); //Foreground çalýþýrmasý için notification özelliği kaldırıldı!
+                        Application.Context.StartForegroundService(serviceIntent);
                     }
                     else
                     {

@@ -13,6 +13,7 @@ using IvmeOlcer.Droid.AktiviteTanima;
 using IvmeOlcer.Droid.Gorevler;
 using IvmeOlcer.Droid.Helpers;
 using System.Net;
+using System.Threading.Tasks;
 using Plugin.CurrentActivity;
 using Xamarin.Essentials;
 
@@ -71,16 +72,19 @@ namespace IvmeOlcer.Droid
             // elapsed-realtime time. The alarm wakes the device.
             alarmManagerAlarm.SetRepeating(AlarmType.ElapsedRealtimeWakeup, 1800000, 1800000, pendingIntentAlarm);
             
-            // This makes a blocking network call on the UI thread and can delay startup by up to
-            // the 5 second timeout.
-            if (CheckInternetConnection())
+            // The connection check, a network call of up to 5 seconds, runs off the UI thread so
+            // that it does not hold up the start.
+            Task.Run(() =>
             {
-                RecognitionActivityService adanimService = new RecognitionActivityService();
-                if (!isMyServiceRunning(typeof(RecognitionActivityService)))
+                if (CheckInternetConnection())
                 {
-                    adanimService.StartService();
+                    RecognitionActivityService adanimService = new RecognitionActivityService();
+                    if (!isMyServiceRunning(typeof(RecognitionActivityService)))
+                    {
+                        adanimService.StartService();
+                    }
                 }
-            }
+            });
 
             // The job id is fixed, so scheduling again on each launch replaces the earlier job
             // instead of adding a second one.

@@ -101,7 +101,7 @@ namespace IvmeOlcer.Tests
         }
 
         [Fact]
-        public void ServisYoneticisi_KaliciHatadaBirKezDenerVeResmiBastanGonderir()
+        public async Task ServisYoneticisi_KaliciHatadaBirKezDenerVeResmiBastanGonderir()
         {
             // A server whose token works and whose api calls fail: bad JSON with a 500, and the reply
             // to the first photo upload cut off once the photo has arrived.
@@ -146,12 +146,12 @@ namespace IvmeOlcer.Tests
                 {
                     govdeler.Clear();
                     var gorev = Task.Run(cagri);
-                    Assert.Same(gorev, Task.WhenAny(gorev, Task.Delay(10000)).Result);
+                    Assert.Same(gorev, await Task.WhenAny(gorev, Task.Delay(10000)));
                     Assert.True(gorev.IsFaulted);
                     Assert.Equal(2, govdeler.Count);
                 }
                 govdeler.Clear();
-                Assert.Equal("", Task.Run(() => servis.ResimYukle(new MemoryStream(Resim(40, 40)), "Kisiler/ResimYukle", "resim.png")).Result);
+                Assert.Equal("", await servis.ResimYukle(new MemoryStream(Resim(40, 40)), "Kisiler/ResimYukle", "resim.png"));
                 Assert.Equal(2, govdeler.Count);
                 Assert.Equal(govdeler[0], govdeler[1]);
             }

@@ -23,7 +23,7 @@ namespace IvmeOlcer
 
         public App()
         {
-            SQLiteManager<AdimBilgi> adimData = new Helpers.SQLiteManager<AdimBilgi>();
+            using SQLiteManager<AdimBilgi> adimData = new Helpers.SQLiteManager<AdimBilgi>();
             AdimBilgi adimBilgi = new AdimBilgi
             {
                 ADIMSAYI = 0,

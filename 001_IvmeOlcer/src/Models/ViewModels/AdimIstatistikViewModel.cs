@@ -44,6 +44,7 @@ namespace IvmeOlcer.Models.ViewModels
 
         public void Dispose()
         {
+            manager.Dispose();
             GC.SuppressFinalize(this);
         }
     }

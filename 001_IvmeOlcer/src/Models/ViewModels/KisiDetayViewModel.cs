@@ -46,7 +46,7 @@ namespace IvmeOlcer.Models.ViewModels
         {
             await Task.Run(() =>
             {
-                SQLiteManager<KullaniciBilgi> kullaniciBilgiSQLiteManager = new SQLiteManager<KullaniciBilgi>();
+                using SQLiteManager<KullaniciBilgi> kullaniciBilgiSQLiteManager = new SQLiteManager<KullaniciBilgi>();
                 string telNo = kullaniciBilgiSQLiteManager.GetAll().FirstOrDefault().TELNO;
 
                 var yoneticiStockTakip = new ServisYoneticisi<KisilerSer>();

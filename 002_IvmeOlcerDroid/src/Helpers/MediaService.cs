@@ -84,8 +84,10 @@ namespace IvmeOlcer.Droid.Helpers
 
             var result = Bitmap.CreateScaledBitmap(bitmap, (int)scaleWidth, (int)scaleHeight, true);
 
-            // The source bitmap is recycled here, so callers must not use it afterwards.
-            bitmap.Recycle();
+            // The source bitmap is recycled here, so callers must not use it afterwards. Android
+            // returns the source itself when the size does not change, and that one is kept.
+            if (result != bitmap)
+                bitmap.Recycle();
 
             using (MemoryStream ms = new MemoryStream())
             {

@@ -63,10 +63,7 @@ namespace IvmeOlcer.Tests
                 Assert.False(kullanici.SuBildirim);
                 Assert.Contains("[analitik] BildirimAyarlari", telefon.Olaylar);
 
-                // The step service's hourly row change then shows neither goal nor water messages;
-                // the rule cannot fire before 02:00.
-                if (System.DateTime.Now.Hour < 2)
-                    return;
+                // The step service's day change then shows neither goal nor water messages.
                 var bildirimler = telefon.Olaylar.Count(x => x.StartsWith("[bildirim]"));
                 Ortak.Guncelle<KullaniciBilgi>(x => x.Single(), x => x.HEDEF = 1000);
                 Ortak.SatiriEskit();

@@ -1,7 +1,7 @@
 namespace IvmeOlcer.Helpers
 {
     /// <summary>
-    /// Saatlik is read as the current hour's step count.
+    /// Saatlik is read as the step count of the newest AdimBilgi row.
     /// </summary>
     public interface IStepCounter
     {

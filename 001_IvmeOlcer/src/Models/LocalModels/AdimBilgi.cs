@@ -3,7 +3,8 @@ using System;
 namespace IvmeOlcer.Models.LocalModels
 {
     /// <summary>
-    /// One row per hour of steps. Kalori and Mesafe are derived from ADIMSAYI and may be null.
+    /// A row of steps; a new one opens at each start and on each new day. Kalori and Mesafe are
+    /// derived from ADIMSAYI and may be null.
     /// </summary>
     public class AdimBilgi
     {

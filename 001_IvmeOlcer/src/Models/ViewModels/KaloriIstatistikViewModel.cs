@@ -14,8 +14,8 @@ namespace IvmeOlcer.Models.ViewModels
         SQLiteManager<AdimBilgi> manager = new SQLiteManager<AdimBilgi>();
         public KaloriIstatistikViewModel()
         {
-            // Each constructor first writes the current hourly count into the newest row, so the
-            // figures below include the hour in progress.
+            // Each constructor first writes the newest row's current count into it, so the figures
+            // below include the steps not yet saved.
             var steps = DependencyService.Get<IStepCounter>().Saatlik;
             // Newest row is the one with the highest ID. On an empty table nothing is written and
             // the result is an empty list.
@@ -30,7 +30,7 @@ namespace IvmeOlcer.Models.ViewModels
                 manager.Update(son);
             }
 
-            // Groups hourly rows by calendar day. Key is the first row's full timestamp, not
+            // Groups the rows by calendar day. Key is the first row's full timestamp, not
             // midnight, so it can carry an hour.
             Data = manager.GetAll()
                 .GroupBy(x => x.TarihSaat.Date)

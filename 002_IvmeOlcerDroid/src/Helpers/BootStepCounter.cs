@@ -37,7 +37,7 @@ namespace IvmeOlcer.Droid.Helpers
         // that the newest row holds.
         static float? sayacDegeri;
         static bool sayimYuklendi;
-        public int ToplamAdim { get => toplamAdim; set => toplamAdim = value; } //toplam adým sayýsý
+        public int ToplamAdim { get => toplamAdim; set => toplamAdim = value; } //toplam adım sayısı
         // Steps is the day total: today's AdimBilgi rows before the newest one, plus ToplamAdim.
         // Saatlik is the count written into the newest row; SonAktivite counts the steps since
         // Sayac's reset set it to 0.
@@ -55,11 +55,11 @@ namespace IvmeOlcer.Droid.Helpers
         // The first instance to register is the one listener that every instance registers, until
         // that instance is destroyed.
         BootStepCounter Dinleyici => dinleyici ?? (dinleyici = this);
-        private static int Kaynak; //Android'in play Store'da sunduðu seçeneklerden hangisine sahip olduðunu tutar 
-        private float mYOffset; //almaçlarýn deðerlerini biribirinden sapmasýný önlemek için oluþturduðumuz deðer.
+        private static int Kaynak; //Android'in play Store'da sunduğu seçeneklerden hangisine sahip olduğunu tutar 
+        private float mYOffset; //almaçların değerlerini biribirinden sapmasını önlemek için oluşturduğumuz değer.
         private Android.OS.PowerManager.WakeLock wakeLock;
-        bool durum = true;//lokalden mi verileri önceden alalým
-        float mLimit = 16;//adýmý sayýp saymayacaðýmýzý kontrol etmek için kullanýyoruz
+        bool durum = true;//lokalden mi verileri önceden alalım
+        float mLimit = 16;//adımı sayıp saymayacağımızı kontrol etmek için kullanıyoruz
         float[] mLastValues = new float[6];
         float[] mScale = new float[2];
         float[] mLastDirections = new float[6];
@@ -85,7 +85,7 @@ namespace IvmeOlcer.Droid.Helpers
             }, null);
         }
         /// <summary>
-        /// Servisi baþlatýr
+        /// Servisi başlatır
         /// </summary>
         public void InitSensorService()
         {
@@ -109,27 +109,27 @@ namespace IvmeOlcer.Droid.Helpers
                         }
                         catch (Exception)
                         {
-                            //API 29 arkaplan timethreadi yoðunluðu sorunu
+                            //API 29 arkaplan timethreadi yoğunluğu sorunu
                         }
                     }
                 });
                 if (pm.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
-                { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
+                { //Android sistemin step detector var mı bunu kontrol ediyoruz yeni açılan cihazlar genelde bunu kulalnıyor
                     sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
                     Kaynak = 1;
                 }
                 else if (pm.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
-                { //step counter var mý kontrol ediyoruz
+                { //step counter var mı kontrol ediyoruz
                     sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
                     Kaynak = 2;
                 }
                 else
-                { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
+                { //hiçbir yoksa da bunu kullanıyoruz ama bu diğerlerine göre daha fazla batarya gerektiriyor
                     sManager.RegisterListener(Dinleyici, sManager.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Normal);
                     Kaynak = 3;
                 }
             }
-            //burasý eðer ilk yüklendiyse ilk default deðerlerini basmamýz için gerekli
+            //burası eğer ilk yüklendiyse ilk default değerlerini basmamız için gerekli
             var connection = new SQLiteManager<AdimBilgi>();
             // Seeds a first row with ID 1 only when the table has no row with a nonzero ID. The
             // save in OnSensorChanged needs at least one row.
@@ -161,7 +161,7 @@ namespace IvmeOlcer.Droid.Helpers
             }
         }
         /// <summary>
-        /// Balatarya yükünden tasarruf etmek için y7red sensörü durdurduk. bunu istediðimiz yerden Dependecy Service ile çaðýrabiliyoruz 
+        /// Balatarya yükünden tasarruf etmek için y7red sensörü durdurduk. bunu istediğimiz yerden Dependecy Service ile çağırabiliyoruz 
         /// </summary>
         public void StopSensorService()
         {
@@ -170,18 +170,18 @@ namespace IvmeOlcer.Droid.Helpers
         }
 
         /// <summary>
-        /// bu kadarý almanýn istemediðini servistir elimizde bu olmadan da süpermiþ
+        /// bu kadarı almanın istemediğini servistir elimizde bu olmadan da süpermiş
         /// </summary>
         /// <param name="sensor">Almaçlar</param>
-        /// <param name="accuracy">Doðruluk polisesi</param>
+        /// <param name="accuracy">Doğruluk polisesi</param>
         public void OnAccuracyChanged(Sensor sensor, [GeneratedEnum] SensorStatus accuracy)
         {
             Console.WriteLine("OnAccuracyChanged");
         }
         /// <summary>
-        /// alýcýlar üzerindeki deðieþkenin deðiþtiði ani çalýþýr
+        /// alıcılar üzerindeki değieşkenin değiştiği ani çalışır
         /// </summary>
-        /// <param name="e">Alýcý ne gibi deðiþiklik gerçekleþtirdiðini belirttiðimiz istisna</param>
+        /// <param name="e">Alıcı ne gibi değişiklik gerçekleştirdiğini belirttiğimiz istisna</param>
         public async void OnSensorChanged(SensorEvent e)
         {
             // The count is kept in memory, so a new process (a restart by the system) takes it up
@@ -205,10 +205,10 @@ namespace IvmeOlcer.Droid.Helpers
                     ToplamAdim = ToplamAdim + (int)(e.Values[0] - sayacDegeri.Value);
                 sayacDegeri = e.Values[0];
             }
-            else if (Kaynak == 3) //counter veya detectör yoksa burasýný çalýþtýrýyoruz
+            else if (Kaynak == 3) //counter veya detectör yoksa burasını çalıştırıyoruz
             {
                 int j = 1;
-                //3 tane alýcýya bakýyoruz. bu sayede 1 - 2 - 3 ün x - y - z ekseninde gerçekleþtirdiði deðiþimleri kaydediyoruz
+                //3 tane alıcıya bakıyoruz. bu sayede 1 - 2 - 3 ün x - y - z ekseninde gerçekleştirdiği değişimleri kaydediyoruz
                 float vSum = 0;
                 // j is fixed at 1, so mScale[1] is used here and not the gravity scale in
                 // mScale[0].
@@ -234,7 +234,7 @@ namespace IvmeOlcer.Droid.Helpers
 
                     if (diff > mLimit)
                     {
-                        //yüksek bir olasýlýkla adým atmýþ kontrolü
+                        //yüksek bir olasılıkla adım atmış kontrolü
                         bool isAlmostAsLargeAsPrevious = diff > (mLastDiff[k] * 2 / 3);
                         bool isPreviousLargeEnough = mLastDiff[k] > (diff / 3);
                         bool isNotContra = (mLastMatch != 1 - extType);
@@ -277,7 +277,7 @@ namespace IvmeOlcer.Droid.Helpers
                 SonAktivite += ToplamAdim - onceki;
                 MessagingCenter.Send<object, string>(this, "adimSayi", Steps.ToString());
             }
-            //sayaç ve kalori deðiþim kodu
+            //sayaç ve kalori değişim kodu
             if (ToplamAdim % 100 == 0)
             {
                 var dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), App.DbName);
@@ -294,7 +294,7 @@ namespace IvmeOlcer.Droid.Helpers
                 adim.Mesafe = (float)ToplamAdim * (0.762f / 1000);
                 connection.Update(adim);
                 // A new day has begun when the row was opened on an earlier date.
-                if (DateTime.Now.Date > adim.TarihSaat.Date) //gün deðiþti
+                if (DateTime.Now.Date > adim.TarihSaat.Date) //gün değişti
                 {
                     ServisYoneticisi<Sayac> servisY = new ServisYoneticisi<Sayac>();
                     Sayac sayac = new Sayac
@@ -302,7 +302,7 @@ namespace IvmeOlcer.Droid.Helpers
                         ADIM = adim.ADIMSAYI,
                         KALORI = Convert.ToInt32(adim.Kalori),
                         MESAFE = (float)adim.Mesafe,
-                        T_GUN = DateTime.Now, //veritabanýnda tarihTim olarak kaydedebilmesi için eklendi
+                        T_GUN = DateTime.Now, //veritabanında tarihTim olarak kaydedebilmesi için eklendi
                         Kisiler_ID = 1
                     };
                     KullaniciBilgi kisi = connection.Table<KullaniciBilgi>().FirstOrDefault();
@@ -310,34 +310,34 @@ namespace IvmeOlcer.Droid.Helpers
                     // async void handler fails and no new day row is opened. With no user record
                     // nothing is sent and no notification is shown; the new row still opens.
                     if (kisi != null)
-                        await servisY.Gotur("Sayac/SayacEkle?telNo=" + kisi.TELNO, sayac); //eklenen deðerleri bulutta da kaydedebilmek için sunucuya serileþtirilerek gönderiliyor
-                    connection.Insert(new AdimBilgi { ADIMSAYI = 0, TarihSaat = DateTime.Now, Kalori = 0, Mesafe = 0.00f }); //bugün için yeni bir adým kayýdý açýlýyor
+                        await servisY.Gotur("Sayac/SayacEkle?telNo=" + kisi.TELNO, sayac); //eklenen değerleri bulutta da kaydedebilmek için sunucuya serileştirilerek gönderiliyor
+                    connection.Insert(new AdimBilgi { ADIMSAYI = 0, TarihSaat = DateTime.Now, Kalori = 0, Mesafe = 0.00f }); //bugün için yeni bir adım kayıdı açılıyor
                     // Goal messages need a user record and informative notifications on; a null
                     // preference counts as on, as BildirimAyarlari reads it.
                     bool hedefBildir = kisi != null && kisi.Bildirim != false;
 
                     // A goal under 1000 is replaced by 6000 for these messages only; the change is
                     // not saved.
-                    if (kisi?.HEDEF < 1000) //veritabaný eski olsada hedef sabit olarak 6000 alýnýyor
+                    if (kisi?.HEDEF < 1000) //veritabanı eski olsada hedef sabit olarak 6000 alınıyor
                     {
                         kisi.HEDEF = 6000;
                     }
                     LocalNotificationsImplementation.NotificationIconId = Resource.Drawable.appicon;
                     if (hedefBildir && kisi.HEDEF > ToplamAdim) //hedef daha büyükse
                     {
-                        if (kisi.HEDEF / 2 > ToplamAdim) //ama hedefin yarýsýnýda geçmediyse
+                        if (kisi.HEDEF / 2 > ToplamAdim) //ama hedefin yarısınıda geçmediyse
                         {
                             // Notification IDs 1071, 1454 and 1512 keep the three messages
                             // apart from each other and from the foreground notification, 1453.
                             CrossLocalNotifications.Current.Show(AppResources.PushGayretBaslik, AppResources.PushGayretIcerik + " " + (kisi.HEDEF - ToplamAdim), 1071, DateTime.Now.AddSeconds(3));
                         }
-                        else if (kisi.HEDEF / 2 < ToplamAdim) //hedefin yarýsýný geçtiyse
+                        else if (kisi.HEDEF / 2 < ToplamAdim) //hedefin yarısını geçtiyse
                         {
                             
                             CrossLocalNotifications.Current.Show(AppResources.PushAzKaldiBaslik, AppResources.PushAzKaldiIcerik + " " + (kisi.HEDEF - ToplamAdim), 1454, DateTime.Now.AddSeconds(3));
                         }
                     }
-                    else if (hedefBildir && kisi.HEDEF <= ToplamAdim)//hedef ulaþtýysa
+                    else if (hedefBildir && kisi.HEDEF <= ToplamAdim)//hedef ulaştıysa
                     {
                         CrossLocalNotifications.Current.Show(AppResources.HedefTamamBaslik, AppResources.HedefTamamIcerik, 1512, DateTime.Now.AddSeconds(3));
                     }
@@ -356,19 +356,19 @@ namespace IvmeOlcer.Droid.Helpers
             return null;
         }
         /// <summary>
-        /// Suruclu servisi olarak çalýþtýrýldý!
+        /// Suruclu servisi olarak çalıştırıldı!
         /// </summary>
         public override StartCommandResult OnStartCommand(Android.Content.Intent intent, StartCommandFlags flags, int startId)
         {
             registerForService();
             // The wake lock is taken once, when the screen is off. The listener registered here is
             // the one InitSensorService registers, so a step is counted once.
-            Task.Factory.StartNew(() => //arkaplanda fakat farklý bir thread üzerinde çalýþýyor. bu sayede android süzülürse thread kapanmýyor
+            Task.Factory.StartNew(() => //arkaplanda fakat farklı bir thread üzerinde çalışıyor. bu sayede android süzülürse thread kapanmıyor
             {
                 try
                 {
                     Android.OS.PowerManager pm = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService("power");
-                    bool isScreenOn = pm.IsInteractive; // ekran durumu kapalýysa thread'e yeni bir kilit girdi beklemsin diye bunu kullandýk
+                    bool isScreenOn = pm.IsInteractive; // ekran durumu kapalıysa thread'e yeni bir kilit girdi beklemsin diye bunu kullandık
                     if (!isScreenOn && wakeLock == null)
                     {
                         wakeLock = pm.NewWakeLock(Android.OS.WakeLockFlags.Partial, "BootStepCounter");
@@ -378,17 +378,17 @@ namespace IvmeOlcer.Droid.Helpers
                     PackageManager pm2 = Android.App.Application.Context.PackageManager;
 
                     if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
-                    { //Android sistemin step detector var mý bunu kontrol ediyoruz yeni açýlan cihazlar genelde bunu kulalnýyor
+                    { //Android sistemin step detector var mı bunu kontrol ediyoruz yeni açılan cihazlar genelde bunu kulalnıyor
                         sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
                         Kaynak = 1;
                     }
                     else if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
-                    { //step counter var mý kontrol ediyoruz
+                    { //step counter var mı kontrol ediyoruz
                         sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
                         Kaynak = 2;
                     }
                     else
-                    { //hiçbir yoksa da bunu kullanýyoruz ama bu diðerlerine göre daha fazla batarya gerektiriyor
+                    { //hiçbir yoksa da bunu kullanıyoruz ama bu diğerlerine göre daha fazla batarya gerektiriyor
                         // In this path the accelerometer uses SensorDelay.Fastest, while
                         // InitSensorService uses Normal.
                         sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
@@ -407,7 +407,7 @@ namespace IvmeOlcer.Droid.Helpers
             return StartCommandResult.Sticky;
         }
         /// <summary>
-        /// Servis sonlandýrýlma kodu
+        /// Servis sonlandırılma kodu
         /// </summary>
         public override void OnDestroy()
         {
@@ -426,8 +426,8 @@ namespace IvmeOlcer.Droid.Helpers
             base.OnDestroy();
         }
         /// <summary>
-        /// Foregroundda çalýþmasý için notification eklenmeli
-        /// Foreground çalýþtýrmazsak Android arkaplan servislerini öldürüyor!
+        /// Foregroundda çalışması için notification eklenmeli
+        /// Foreground çalıştırmazsak Android arkaplan servislerini öldürüyor!
         /// </summary>
         void registerForService()
         {
@@ -460,7 +460,7 @@ namespace IvmeOlcer.Droid.Helpers
                     .SetColor(808080)
                     .SetColorized(true)
                     .Build();
-                StartForeground(1453, notification); //Eski cihazlara uyumlu olmasý için notification basýmý
+                StartForeground(1453, notification); //Eski cihazlara uyumlu olması için notification basımı
             }
         }
     }

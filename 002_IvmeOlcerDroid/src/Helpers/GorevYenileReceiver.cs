@@ -8,8 +8,8 @@ using System.Net;
 
 namespace IvmeOlcer.Droid.Helpers
 {
-    //Api 30 foreground servis aktivite bildirimlerine izin vermiyor. arkaplan timerý api 26 dan büyük 29 a kadar verdiðimiz zaman basamak sayma özelliði yoðunluk nedeniyle çalýþmýyor. 
-    //Bu yüzden Report-Action Broadcast reciever ile adým sayma özelliðini timer ýn son 15 dakikasýnda çalýþtýrýyoruz.
+    //Api 30 foreground servis aktivite bildirimlerine izin vermiyor. arkaplan timerı api 26 dan büyük 29 a kadar verdiğimiz zaman basamak sayma özelliği yoğunluk nedeniyle çalışmıyor. 
+    //Bu yüzden Report-Action Broadcast reciever ile adım sayma özelliğini timer ın son 15 dakikasında çalıştırıyoruz.
     [BroadcastReceiver(Enabled = true)]
     public class GorevYenileReceiver : BroadcastReceiver
     {
@@ -24,11 +24,11 @@ namespace IvmeOlcer.Droid.Helpers
                 {
                     // From API 26, where a background app may not start a plain service,
                     // StartForegroundService is used; older versions start it as a plain service.
-                    if ((int)Build.VERSION.SdkInt > 27) //Api 30 Test => foreground servisler arkaplana aktarýldý.
+                    if ((int)Build.VERSION.SdkInt > 27) //Api 30 Test => foreground servisler arkaplana aktarıldı.
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }
-                    else if ((int)Build.VERSION.SdkInt >= 26) //Api 27, 28 ve 29 için "sistem kapalýysa da çalýþýyor sorunu var ancak stop metoduna eriþemiyoruz.
+                    else if ((int)Build.VERSION.SdkInt >= 26) //Api 27, 28 ve 29 için "sistem kapalıysa da çalışıyor sorunu var ancak stop metoduna erişemiyoruz.
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }

@@ -37,7 +37,7 @@ namespace IvmeOlcer.Droid.Helpers
 
         public void BaslatFireBase()
         {
-            //init buraya yazýlmasýnýn sebebi Dependecy Service in Xamarin Forms'dan eriþme imkaný vermesidir.
+            //init buraya yazılmasının sebebi Dependecy Service in Xamarin Forms'dan erişme imkanı vermesidir.
             if (app == null)
             {
                 var options = new FirebaseOptions.Builder()

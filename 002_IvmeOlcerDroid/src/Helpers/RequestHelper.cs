@@ -16,7 +16,7 @@ namespace IvmeOlcer.Droid.Helpers
     /// </summary>
     public class RequestHelper : IRequestHelper
     {
-        //ÝZÝNLER
+        //İZİNLER
 
         string[] Permission = new string[1];
 
@@ -26,7 +26,7 @@ namespace IvmeOlcer.Droid.Helpers
 
         public void Istek(PermissionsEnum numara)
         {
-            switch (numara) //sadece derleme zamanýnda çalýþtýgý için IDE kýzýyor ama derme zamanýnda premission requesting inkönemini kaybetmiyor
+            switch (numara) //sadece derleme zamanında çalıştıgı için IDE kızıyor ama derme zamanında premission requesting inkönemini kaybetmiyor
             {
                 case PermissionsEnum.AccessCoarseLocation:
                     Permission[0] = Manifest.Permission.AccessCoarseLocation;

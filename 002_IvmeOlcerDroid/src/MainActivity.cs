@@ -70,7 +70,7 @@ namespace IvmeOlcer.Droid
 
             // Repeats every 30 minutes (1800000 ms), with the first run 30 minutes after boot in
             // elapsed-realtime time. The alarm wakes the device.
-            alarmManagerAlarm.SetRepeating(AlarmType.ElapsedRealtimeWakeup, 1800000, 1800000, pendingIntentAlarm);
+            alarmManagerAlarm.SetRepeating(AlarmType.ElapsedRealtimeWakeup, AlarmManager.IntervalHalfHour, AlarmManager.IntervalHalfHour, pendingIntentAlarm);
             
             // The connection check, a network call of up to 5 seconds, runs off the UI thread so
             // that it does not hold up the start.
@@ -88,7 +88,7 @@ namespace IvmeOlcer.Droid
 
             // The job id is fixed, so scheduling again on each launch replaces the earlier job
             // instead of adding a second one.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 JobScheduler js = (JobScheduler)GetSystemService(Context.JobSchedulerService);
                 var jobId = 1071;
@@ -112,7 +112,7 @@ namespace IvmeOlcer.Droid
 
             // Runtime permission prompts exist only from API 23. Below that, permissions are
             // granted at install time.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 RequestPermissions(Permission, RequestId);
             }
@@ -132,7 +132,7 @@ namespace IvmeOlcer.Droid
         /// </summary>
         private bool isMyServiceRunning(System.Type cls)
         {
-            ActivityManager manager = (ActivityManager)GetSystemService(global::Android.Content.Context.ActivityService);
+            ActivityManager manager = (ActivityManager)GetSystemService(Context.ActivityService);
 
             foreach (var service in manager.GetRunningServices(int.MaxValue))
             {
@@ -167,7 +167,7 @@ namespace IvmeOlcer.Droid
             Java.Util.Calendar calendarAlarm = Java.Util.Calendar.Instance;
 
             // SetExactAndAllowWhileIdle lets the alarm fire during Doze on API 23 and above.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 alarmManagerAlarm.SetExactAndAllowWhileIdle(AlarmType.RtcWakeup, calendarAlarm.TimeInMillis + (1000 * 60 * 25), pendingIntentAlarm);
             }

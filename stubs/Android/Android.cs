@@ -324,6 +324,7 @@ namespace Android.App
 
     public class AlarmManager
     {
+        public const long IntervalHalfHour = 1800000;
         public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) => Sistem.Alarmlar[operation.Anahtar] = Tuple.Create(operation, true);
         public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) => Sistem.Alarmlar[operation.Anahtar] = Tuple.Create(operation, false);
         public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => SetExact(type, triggerAtMillis, operation);

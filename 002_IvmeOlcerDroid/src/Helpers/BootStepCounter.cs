@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.Hardware;
 using Android.Runtime;
@@ -92,7 +93,7 @@ namespace IvmeOlcer.Droid.Helpers
             // The sensor source is chosen in this order: step detector, then step counter, then
             // raw accelerometer. Kaynak records the choice so that OnSensorChanged reads events
             // correctly.
-            sManager = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+            sManager = Android.App.Application.Context.GetSystemService(Context.SensorService) as SensorManager;
             PackageManager pm = Android.App.Application.Context.PackageManager;
             {
                 RecognitionActivityService aktiviteServis;
@@ -165,7 +166,7 @@ namespace IvmeOlcer.Droid.Helpers
         /// </summary>
         public void StopSensorService()
         {
-            SensorManager sManager = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+            SensorManager sManager = Android.App.Application.Context.GetSystemService(Context.SensorService) as SensorManager;
             sManager.UnregisterListener(Dinleyici);
         }
 
@@ -367,14 +368,14 @@ namespace IvmeOlcer.Droid.Helpers
             {
                 try
                 {
-                    Android.OS.PowerManager pm = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService("power");
+                    Android.OS.PowerManager pm = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService(Context.PowerService);
                     bool isScreenOn = pm.IsInteractive; // ekran durumu kapalıysa thread'e yeni bir kilit girdi beklemsin diye bunu kullandık
                     if (!isScreenOn && wakeLock == null)
                     {
                         wakeLock = pm.NewWakeLock(Android.OS.WakeLockFlags.Partial, "BootStepCounter");
                         wakeLock.Acquire();
                     }
-                    SensorManager sManager2 = Android.App.Application.Context.GetSystemService("sensor") as SensorManager;
+                    SensorManager sManager2 = Android.App.Application.Context.GetSystemService(Context.SensorService) as SensorManager;
                     PackageManager pm2 = Android.App.Application.Context.PackageManager;
 
                     if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
@@ -411,7 +412,7 @@ namespace IvmeOlcer.Droid.Helpers
         /// </summary>
         public override void OnDestroy()
         {
-            NotificationManager mNotificationManager = (NotificationManager)GetSystemService("notification");
+            NotificationManager mNotificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
             // 1453 is the foreground notification, so it is removed together with the service.
             mNotificationManager.Cancel(1453);
             StopSelf();
@@ -433,12 +434,12 @@ namespace IvmeOlcer.Droid.Helpers
         {
 
             // From API 26 a notification channel must exist before StartForeground can use its ID.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
             {
 
                 Android.App.NotificationChannel chan = new Android.App.NotificationChannel("1453", "Step Race", Android.App.NotificationImportance.None);
                 chan.Description = AppResources.BildirimAciklama;
-                Android.App.NotificationManager manager = (Android.App.NotificationManager)GetSystemService(Android.Content.Context.NotificationService);
+                Android.App.NotificationManager manager = (Android.App.NotificationManager)GetSystemService(Context.NotificationService);
                 manager.CreateNotificationChannel(chan);
 
 

@@ -24,11 +24,11 @@ namespace IvmeOlcer.Droid.Helpers
                 {
                     // From API 26, where a background app may not start a plain service,
                     // StartForegroundService is used; older versions start it as a plain service.
-                    if ((int)Build.VERSION.SdkInt > 27) //Api 30 Test => foreground servisler arkaplana aktarıldı.
+                    if (Build.VERSION.SdkInt > BuildVersionCodes.OMr1) //Api 30 Test => foreground servisler arkaplana aktarıldı.
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }
-                    else if ((int)Build.VERSION.SdkInt >= 26) //Api 27, 28 ve 29 için "sistem kapalıysa da çalışıyor sorunu var ancak stop metoduna erişemiyoruz.
+                    else if (Build.VERSION.SdkInt >= BuildVersionCodes.O) //Api 27, 28 ve 29 için "sistem kapalıysa da çalışıyor sorunu var ancak stop metoduna erişemiyoruz.
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }
@@ -83,7 +83,7 @@ namespace IvmeOlcer.Droid.Helpers
         /// </summary>
         private bool isMyServiceRunning(System.Type cls)
         {
-            ActivityManager manager = (ActivityManager)Application.Context.GetSystemService("activity");
+            ActivityManager manager = (ActivityManager)Application.Context.GetSystemService(Context.ActivityService);
 
             foreach (ActivityManager.RunningServiceInfo service in manager.GetRunningServices(int.MaxValue))
             {

@@ -64,7 +64,6 @@ namespace IvmeOlcer.Droid
             receiver2.AddFlags(ActivityFlags.ReceiverForeground);
             // GetBroadcast takes request code 1 here and AlarmKur takes code 0. That keeps the two
             // alarms' pending intents distinct, so scheduling one does not replace the other.
-            PendingIntent newIntentAlarm = PendingIntent.GetActivity(this, 1, new Intent(), PendingIntentFlags.UpdateCurrent);
             PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(this, 1, receiver2, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManagerAlarm = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
 
@@ -97,7 +96,7 @@ namespace IvmeOlcer.Droid
                    .SetPeriodic(15 * 60 * 1000)
                    .SetRequiredNetworkType(NetworkType.Any)
                    .Build();
-                var scheduleResult = js.Schedule(jobInfo);
+                js.Schedule(jobInfo);
             }
 
             // The toolbar and tab layouts must be set before base.OnCreate, which inflates them.
@@ -160,7 +159,6 @@ namespace IvmeOlcer.Droid
         {
             Intent receiver2 = new Intent(context, typeof(SunucuyaAktarGorevi));
             receiver2.AddFlags(ActivityFlags.ReceiverForeground);
-            PendingIntent newIntentAlarm = PendingIntent.GetActivity(context, 0, new Intent(), 0);
             PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(context, 0, receiver2, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManagerAlarm = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
 

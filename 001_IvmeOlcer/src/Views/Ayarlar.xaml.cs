@@ -90,7 +90,6 @@ namespace IvmeOlcer.Views
                     manager.Update(kisi);
 
                     ServisYoneticisi<KisilerSer> servis = new ServisYoneticisi<KisilerSer>();
-                    _ = new KisilerSer();
                     // The button stays disabled until the user dismisses the success alert, which
                     // blocks repeat taps meanwhile.
                     btnKaydet.IsEnabled = false;

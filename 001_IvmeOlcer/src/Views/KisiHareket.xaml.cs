@@ -50,7 +50,7 @@ namespace IvmeOlcer.Views
             prgToplamAdim.Progress = Convert.ToDouble(_kisi.TOPLAMADIM);
             // 0.000762 km per step, rounded to two places, so 10,000 steps show 7.62. The XAML
             // caps this gauge at 500.
-            prgKm.Progress = _kisi.TOPLAMADIM == 0 ? 0 : Math.Round((Convert.ToDouble(_kisi.TOPLAMADIM) * 0.000762), 2);
+            prgKm.Progress = _kisi.TOPLAMADIM == 0 ? 0 : Math.Round(Convert.ToDouble(_kisi.TOPLAMADIM) * 0.000762, 2);
             // 0.04 kcal per step, truncated by the cast, so 10,000 steps show 400.
             prgKalori.Progress = (int)(Convert.ToDouble(_kisi.TOPLAMADIM) * 0.04);
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -60,7 +60,7 @@ namespace IvmeOlcer.Views
                     Uri = new Uri(App.ServiceAdress + "/KullaniciResimler/" + _kisi.FOTOGRAFURL),
                     CachingEnabled = false
                 };
-                await System.Threading.Tasks.Task.Factory.StartNew(() => {
+                await Task.Factory.StartNew(() => {
                     var servisYonet = new ServisYoneticisi<Models.Sayac>();
                     servisYonet.Getir("Sayac/GetirSayac?telNo=" + _kisi.TELEFONNO).ContinueWith(t =>
                     {

@@ -166,13 +166,12 @@ namespace IvmeOlcer.Views
                 var locator = CrossGeolocator.Current;
                 await locator.StartListeningAsync(TimeSpan.FromMilliseconds(500), 10);
                 locator.DesiredAccuracy = 50;
-                var position = await locator.GetPositionAsync(TimeSpan.FromMinutes(1), null, false);
-                var aktivite = 0;
+                await locator.GetPositionAsync(TimeSpan.FromMinutes(1), null, false);
                 if (locator.IsGeolocationEnabled && locator.IsGeolocationAvailable)
                 {
                     locator.PositionChanged += Locator_PositionChanged;
                 }
-                gosterge.Value = aktivite;
+                gosterge.Value = 0;
             }
         }
 

@@ -104,7 +104,7 @@ namespace IvmeOlcer.Views
             if (e == null || e.SelectedItem == null)
                 return;
             eventTracker.SendEvent("Siralamadaki Kişilere Tıkladı.");
-            var secilenKisi = ((SiralamaTasiyiciDTO)e.SelectedItem);
+            var secilenKisi = (SiralamaTasiyiciDTO)e.SelectedItem;
             await CrossGeolocator.Current.StopListeningAsync();
             // sayac starts at 1, so the ad shows on the first tap. The count then goes 2, 3, 4,
             // and 4 % 3 == 1, so ads appear on taps 1, 4, 7 and so on.

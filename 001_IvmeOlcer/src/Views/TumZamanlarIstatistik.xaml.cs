@@ -19,7 +19,7 @@ namespace IvmeOlcer.Views
             this.prgAdim.Progress = viewModel.Rekorlar != null ? viewModel.Rekorlar.ADIMSAYI : 0;
             // Only Rekorlar is null-checked here, so a record whose Kalori has no value throws.
             // The reload handler checks Kalori as well.
-            this.prgKalori.Progress = viewModel.Rekorlar != null ? (viewModel.Rekorlar.Kalori).Value : 0;
+            this.prgKalori.Progress = viewModel.Rekorlar != null ? viewModel.Rekorlar.Kalori.Value : 0;
             // The distance is rounded to two places before it is assigned, because the label
             // inside the gauge binds to Progress and prints it with "{0}". For example, 3.14159
             // shows as 3.14.
@@ -28,7 +28,7 @@ namespace IvmeOlcer.Views
 
             
 
-            Xamarin.Forms.ToolbarItem tlYenile = new Xamarin.Forms.ToolbarItem();
+            ToolbarItem tlYenile = new ToolbarItem();
             tlYenile.Text = Resx.AppResources.Geri;
             tlYenile.IconImageSource = "yenile.png";
             tlYenile.Priority = 0;
@@ -47,8 +47,8 @@ namespace IvmeOlcer.Views
         {
             TumZamanlarIstatistikViewModel viewModel = new TumZamanlarIstatistikViewModel();
             this.prgAdim.Progress = viewModel.Rekorlar != null ? viewModel.Rekorlar.ADIMSAYI : 0;
-            this.prgKalori.Progress = viewModel.Rekorlar != null && (viewModel.Rekorlar.Kalori) != null ? (double)(viewModel.Rekorlar.Kalori) : 0;
-            this.prgKm.Progress = viewModel.Rekorlar != null ? Math.Round((float)(viewModel.Rekorlar.Mesafe != null ? (float)viewModel.Rekorlar.Mesafe : 0), 2) : 0;
+            this.prgKalori.Progress = viewModel.Rekorlar != null && viewModel.Rekorlar.Kalori != null ? (double)viewModel.Rekorlar.Kalori : 0;
+            this.prgKm.Progress = viewModel.Rekorlar != null ? Math.Round(viewModel.Rekorlar.Mesafe != null ? (float)viewModel.Rekorlar.Mesafe : 0, 2) : 0;
             this.lblVakit.Text = viewModel.Rekorlar != null ? viewModel.Rekorlar.TarihSaat.ToShortDateString() : "";
             
         }

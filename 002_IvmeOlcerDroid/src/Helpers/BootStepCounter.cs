@@ -292,7 +292,7 @@ namespace IvmeOlcer.Droid.Helpers
                 // 0.04 kcal per step and 0.762 m per step. For example, 6000 steps gives 240 kcal
                 // and 4.572 km.
                 adim.Kalori = ToplamAdim * 0.04;
-                adim.Mesafe = (float)ToplamAdim * (0.762f / 1000);
+                adim.Mesafe = ToplamAdim * (0.762f / 1000);
                 connection.Update(adim);
                 // A new day has begun when the row was opened on an earlier date.
                 if (DateTime.Now.Date > adim.TarihSaat.Date) //gün değişti

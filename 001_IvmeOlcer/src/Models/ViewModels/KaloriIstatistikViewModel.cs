@@ -24,9 +24,9 @@ namespace IvmeOlcer.Models.ViewModels
             {
                 son.ADIMSAYI = steps;
                 // 0.04 calories per step, so 2,500 steps give 100.
-                son.Kalori = ((double)steps * 0.04);
+                son.Kalori = steps * 0.04;
                 // 0.000762 per step, so 2,500 steps give 1.905.
-                son.Mesafe = (float)steps * 0.000762f;
+                son.Mesafe = steps * 0.000762f;
                 manager.Update(son);
             }
 
@@ -61,8 +61,8 @@ namespace IvmeOlcer.Models.ViewModels
             if (son != null)
             {
                 son.ADIMSAYI = steps;
-                son.Kalori = ((double)steps * 0.04);
-                son.Mesafe = (float)steps * 0.000762f;
+                son.Kalori = steps * 0.04;
+                son.Mesafe = steps * 0.000762f;
                 manager.Update(son);
             }
             // Same grouping as the calorie view, summing distance; a null distance counts as zero.
@@ -96,8 +96,8 @@ namespace IvmeOlcer.Models.ViewModels
             if (son != null)
             {
                 son.ADIMSAYI = steps;
-                son.Kalori = ((double)steps * 0.04);
-                son.Mesafe = (float)steps * 0.000762f;
+                son.Kalori = steps * 0.04;
+                son.Mesafe = steps * 0.000762f;
                 manager.Update(son);
             }
 

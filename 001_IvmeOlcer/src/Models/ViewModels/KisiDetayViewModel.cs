@@ -52,7 +52,7 @@ namespace IvmeOlcer.Models.ViewModels
                 var yoneticiStockTakip = new ServisYoneticisi<KisilerSer>();
                 // The contact's number goes in telNo, the user's own stored number in
                 // gonderenTelNo.
-                yoneticiStockTakip.Getir($"Kisiler/GetirKisiKayit?telNo=" + telefonNo + "&gonderenTelNo=" + telNo).ContinueWith(t =>
+                yoneticiStockTakip.Getir("Kisiler/GetirKisiKayit?telNo=" + telefonNo + "&gonderenTelNo=" + telNo).ContinueWith(t =>
                 {
                     // A null Data, or one whose text is empty, both mean the contact is not saved
                     // and show the localized text.

@@ -33,10 +33,10 @@ namespace IvmeOlcer.Droid
         {
             RequestedOrientation = ScreenOrientation.Portrait;
 
-            Intent receiver = new Intent(this, typeof(BootStepCounter));
+            Intent myServiceBootStepCounter = new Intent(this, typeof(BootStepCounter));
             if (isMyServiceRunning(typeof(BootStepCounter)))
             {
-                StopService(receiver);
+                StopService(myServiceBootStepCounter);
             }
 
             Intent myServiceAdimSay = new Intent(this, typeof(ArkaPlanServisler.AdimSayServis));
@@ -60,11 +60,11 @@ namespace IvmeOlcer.Droid
 
             AlarmKur(this);
 
-            Intent receiver2 = new Intent(this, typeof(GorevYenileReceiver));
-            receiver2.AddFlags(ActivityFlags.ReceiverForeground);
+            Intent receiver = new Intent(this, typeof(GorevYenileReceiver));
+            receiver.AddFlags(ActivityFlags.ReceiverForeground);
             // GetBroadcast takes request code 1 here and AlarmKur takes code 0. That keeps the two
             // alarms' pending intents distinct, so scheduling one does not replace the other.
-            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(this, 1, receiver2, PendingIntentFlags.UpdateCurrent);
+            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(this, 1, receiver, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManagerAlarm = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
 
             // Repeats every 30 minutes (1800000 ms), with the first run 30 minutes after boot in
@@ -77,10 +77,10 @@ namespace IvmeOlcer.Droid
             {
                 if (CheckInternetConnection())
                 {
-                    RecognitionActivityService adanimService = new RecognitionActivityService();
+                    RecognitionActivityService aktiviteServis = new RecognitionActivityService();
                     if (!isMyServiceRunning(typeof(RecognitionActivityService)))
                     {
-                        adanimService.StartService();
+                        aktiviteServis.StartService();
                     }
                 }
             });
@@ -157,9 +157,9 @@ namespace IvmeOlcer.Droid
         /// </summary>
         internal static void AlarmKur(Context context)
         {
-            Intent receiver2 = new Intent(context, typeof(SunucuyaAktarGorevi));
-            receiver2.AddFlags(ActivityFlags.ReceiverForeground);
-            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(context, 0, receiver2, PendingIntentFlags.UpdateCurrent);
+            Intent receiver = new Intent(context, typeof(SunucuyaAktarGorevi));
+            receiver.AddFlags(ActivityFlags.ReceiverForeground);
+            PendingIntent pendingIntentAlarm = PendingIntent.GetBroadcast(context, 0, receiver, PendingIntentFlags.UpdateCurrent);
             AlarmManager alarmManagerAlarm = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
 
             Java.Util.Calendar calendarAlarm = Java.Util.Calendar.Instance;

@@ -15,8 +15,8 @@ namespace IvmeOlcer.Views
         public AnaTabSayfa()
         {
             InitializeComponent();
-            var ky = new SQLiteManager<KullaniciBilgi>();
-            var kullanici = ky.GetSart(x => x.DOGRULANMISMI == true);
+            var manager = new SQLiteManager<KullaniciBilgi>();
+            var kullanici = manager.GetSart(x => x.DOGRULANMISMI == true);
             // Unverified users get the verification tab and verified ones get contacts, so exactly
             // one of the two fills the first slot.
             if (kullanici == null || !kullanici.DOGRULANMISMI)

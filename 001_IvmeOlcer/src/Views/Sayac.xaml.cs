@@ -28,16 +28,16 @@ namespace IvmeOlcer.Views
             eventTracker = DependencyService.Get<IFirebaseAnalytics>();
             Title = Resx.AppResources.AdimlarSayfaBaslik;
             DependencyService.Get<IStepCounter>().InitSensorService();
-            var local = new SQLiteManager<KullaniciBilgi>();
-            var local2 = new SQLiteManager<AdimBilgi>();
-            var kullanici = local.GetSart(x => x.ID != 0);
+            var kullanicilar = new SQLiteManager<KullaniciBilgi>();
+            var adimlar = new SQLiteManager<AdimBilgi>();
+            var kullanici = kullanicilar.GetSart(x => x.ID != 0);
             if (kullanici != null && kullanici.HEDEF != null && kullanici.HEDEF != 0)
                 hedef = (int)kullanici.HEDEF;
             int deger = 0;
             // A zero sensor count falls back to today's saved step rows, so reopening the page
             // shows the stored day total.
             if (DependencyService.Get<IStepCounter>().Steps == 0)
-                deger = local2.GetAll().Where(x => x.TarihSaat.Date == DateTime.Now.Date).Sum(x => x.ADIMSAYI);
+                deger = adimlar.GetAll().Where(x => x.TarihSaat.Date == DateTime.Now.Date).Sum(x => x.ADIMSAYI);
             else
                 deger = DependencyService.Get<IStepCounter>().Steps;
             prgSayacToplam.Progress = deger;
@@ -154,14 +154,14 @@ namespace IvmeOlcer.Views
 
         public async void GetHiz()
         {
-            var locationPermissonStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
-            if (locationPermissonStatus != PermissionStatus.Granted)
+            var locationPermissionStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
+            if (locationPermissionStatus != PermissionStatus.Granted)
                 await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
 
             // Status is read again after the request because the user may have declined, and
             // listening only starts when it is granted.
-            locationPermissonStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
-            if (locationPermissonStatus == PermissionStatus.Granted)
+            locationPermissionStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
+            if (locationPermissionStatus == PermissionStatus.Granted)
             {
                 var locator = CrossGeolocator.Current;
                 await locator.StartListeningAsync(TimeSpan.FromMilliseconds(500), 10);

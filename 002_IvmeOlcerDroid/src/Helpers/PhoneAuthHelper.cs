@@ -15,7 +15,7 @@ namespace IvmeOlcer.Droid.Helpers
         FirebaseApp app;
         FirebaseAuth auth;
         string sonuc;
-        string dogrulamaKodu;
+        string dogrulamaId;
         PhoneAuthProvider.ForceResendingToken resendToken;
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace IvmeOlcer.Droid.Helpers
         /// </summary>
         public override void OnCodeSent(string verificationId, PhoneAuthProvider.ForceResendingToken forceResendingToken)
         {
-            dogrulamaKodu = verificationId;
+            dogrulamaId = verificationId;
             resendToken = forceResendingToken;
         }
     }

@@ -15,7 +15,7 @@ namespace IvmeOlcer.Models.ViewModels
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public virtual void OnProperyChanged([CallerMemberName] string propName = null)
+        public virtual void OnPropertyChanged([CallerMemberName] string propName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propName));
         }
@@ -31,7 +31,7 @@ namespace IvmeOlcer.Models.ViewModels
             set
             {
                 KayitliAd = value;
-                OnProperyChanged("kayitliAd");
+                OnPropertyChanged("kayitliAd");
             }
         }
 
@@ -49,10 +49,10 @@ namespace IvmeOlcer.Models.ViewModels
                 using SQLiteManager<KullaniciBilgi> kullaniciBilgiSQLiteManager = new SQLiteManager<KullaniciBilgi>();
                 string telNo = kullaniciBilgiSQLiteManager.GetAll().FirstOrDefault().TELNO;
 
-                var yoneticiStockTakip = new ServisYoneticisi<KisilerSer>();
+                var servisYoneticisi = new ServisYoneticisi<KisilerSer>();
                 // The contact's number goes in telNo, the user's own stored number in
                 // gonderenTelNo.
-                yoneticiStockTakip.Getir("Kisiler/GetirKisiKayit?telNo=" + telefonNo + "&gonderenTelNo=" + telNo).ContinueWith(t =>
+                servisYoneticisi.Getir("Kisiler/GetirKisiKayit?telNo=" + telefonNo + "&gonderenTelNo=" + telNo).ContinueWith(t =>
                 {
                     // A null Data, or one whose text is empty, both mean the contact is not saved
                     // and show the localized text.

@@ -375,24 +375,24 @@ namespace IvmeOlcer.Droid.Helpers
                         wakeLock = pm.NewWakeLock(Android.OS.WakeLockFlags.Partial, "BootStepCounter");
                         wakeLock.Acquire();
                     }
-                    SensorManager sManager2 = Android.App.Application.Context.GetSystemService(Context.SensorService) as SensorManager;
-                    PackageManager pm2 = Android.App.Application.Context.PackageManager;
+                    SensorManager sensorManager = Android.App.Application.Context.GetSystemService(Context.SensorService) as SensorManager;
+                    PackageManager packageManager = Android.App.Application.Context.PackageManager;
 
-                    if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
+                    if (packageManager.HasSystemFeature(PackageManager.FeatureSensorStepDetector))
                     { //Android sistemin step detector var mı bunu kontrol ediyoruz yeni açılan cihazlar genelde bunu kulalnıyor
-                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
+                        sensorManager.RegisterListener(Dinleyici, sensorManager.GetDefaultSensor(SensorType.StepDetector), SensorDelay.Fastest);
                         Kaynak = 1;
                     }
-                    else if (pm2.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
+                    else if (packageManager.HasSystemFeature(PackageManager.FeatureSensorStepCounter))
                     { //step counter var mı kontrol ediyoruz
-                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
+                        sensorManager.RegisterListener(Dinleyici, sensorManager.GetDefaultSensor(SensorType.StepCounter), SensorDelay.Fastest);
                         Kaynak = 2;
                     }
                     else
                     { //hiçbir yoksa da bunu kullanıyoruz ama bu diğerlerine göre daha fazla batarya gerektiriyor
                         // In this path the accelerometer uses SensorDelay.Fastest, while
                         // InitSensorService uses Normal.
-                        sManager2.RegisterListener(Dinleyici, sManager2.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
+                        sensorManager.RegisterListener(Dinleyici, sensorManager.GetDefaultSensor(SensorType.Accelerometer), SensorDelay.Fastest);
                         Kaynak = 3;
                     }
 

@@ -56,7 +56,7 @@ namespace Android.Content
         /// screen state, so a start from outside an activity while none of the app's services runs
         /// is taken as one.
         /// </summary>
-        public ComponentName StartService(Intent service) => (int)Build.VERSION.SdkInt >= 26 && !(this is Android.App.Activity) && Sistem.Calisanlar.Count == 0
+        public ComponentName StartService(Intent service) => Build.VERSION.SdkInt >= BuildVersionCodes.O && !(this is Android.App.Activity) && Sistem.Calisanlar.Count == 0
             ? throw new InvalidOperationException("Not allowed to start service " + service.Tur?.Name + ": app is in background")
             : Sistem.ServisBaslat(service);
         public ComponentName StartForegroundService(Intent service) => Sistem.ServisBaslat(service);

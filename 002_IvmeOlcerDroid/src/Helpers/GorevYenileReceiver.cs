@@ -24,11 +24,9 @@ namespace IvmeOlcer.Droid.Helpers
                 {
                     // From API 26, where a background app may not start a plain service,
                     // StartForegroundService is used; older versions start it as a plain service.
-                    if (Build.VERSION.SdkInt > BuildVersionCodes.OMr1) //Api 30 Test => foreground servisler arkaplana aktarıldı.
-                    {
-                        Application.Context.StartForegroundService(serviceIntent);
-                    }
-                    else if (Build.VERSION.SdkInt >= BuildVersionCodes.O) //Api 27, 28 ve 29 için "sistem kapalıysa da çalışıyor sorunu var ancak stop metoduna erişemiyoruz.
+                    //Api 30 Test => foreground servisler arkaplana aktarıldı.
+                    //Api 27, 28 ve 29 için "sistem kapalıysa da çalışıyor sorunu var ancak stop metoduna erişemiyoruz.
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                     {
                         Application.Context.StartForegroundService(serviceIntent);
                     }
